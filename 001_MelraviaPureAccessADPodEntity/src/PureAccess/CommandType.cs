@@ -1,0 +1,13 @@
+namespace Melravia.PureAccess.ADPod.Entity.PureAccess
+{
+    /// <summary>
+    /// admit is 0 and the rest follow as 1 to 3, so reordering changes their numbers.
+    /// </summary>
+    public enum CommandType
+    {
+        admit = 0,
+        lockdown,
+        schedule,
+        unlock
+    }
+}

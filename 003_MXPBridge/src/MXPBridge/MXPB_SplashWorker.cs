@@ -1,0 +1,9 @@
+namespace MXPBridge
+{
+    internal class MXPB_SplashWorker
+        {
+        public MXPB_SplashWorker()
+            {
+            }
+        }
+}

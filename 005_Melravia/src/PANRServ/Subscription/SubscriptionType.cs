@@ -1,0 +1,13 @@
+namespace PANRServ.Subscription
+{
+    /// <summary>
+    /// Kinds of event a subscription can receive.
+    /// </summary>
+    public enum SubscriptionType
+    {
+        ACTIVITY,
+        CONNECTED,
+        ALERT,
+        OPEN_STATUS
+    }
+}
