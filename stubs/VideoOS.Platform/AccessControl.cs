@@ -54,10 +54,48 @@ namespace VideoOS.Platform.AccessControl.Plugin
 
     public class ACConfiguration
     {
+        public ACConfiguration(IEnumerable<ACElementType> elementTypes, IEnumerable<ACElement> elements)
+        {
+            ElementTypes = elementTypes.ToList();
+            Elements = elements.ToList();
+        }
+
+        public IEnumerable<ACElementType> ElementTypes { get; }
+        public IEnumerable<ACElement> Elements { get; }
+    }
+
+    public class ACElementType
+    {
+        private readonly string _text;
+
+        public ACElementType(string id, string name, IEnumerable<ACEventType> eventTypes, IEnumerable<ACStateType> stateTypes, IEnumerable<ACCommandType> commandTypes)
+        {
+            _text = id + " (" + name + "): events [" + string.Join(", ", eventTypes) + "] states [" + string.Join(", ", stateTypes)
+                + "] commands [" + string.Join(", ", commandTypes) + "]";
+        }
+
+        public override string ToString() { return _text; }
+    }
+
+    public class ACElement
+    {
+        public ACElement(string id, string name, string elementTypeId, string parentId)
+        {
+            Id = id; Name = name; ElementTypeId = elementTypeId; ParentId = parentId;
+        }
+
+        public string Id { get; }
+        public string Name { get; }
+        public string ElementTypeId { get; }
+        public string ParentId { get; }
+
+        public override string ToString() { return ElementTypeId + " " + Id + " (" + Name + ")" + (string.IsNullOrEmpty(ParentId) ? "" : " in " + ParentId); }
     }
 
     public abstract class ACConfigurationManager
     {
+        /// <summary>What the host calls to take the plug-in's configuration.</summary>
+        public abstract ACConfiguration FetchConfiguration();
     }
 
     public abstract class ACConnectionManager
@@ -242,7 +280,7 @@ namespace VideoOS.Platform.AccessControl.Plugin
 
         public ACCredentialHolder(string id, string name, List<string> roles, Image picture, List<ACProperty> properties)
         {
-            Id = id; Name = name; CredentialHolderRoles = roles; _properties = properties;
+            Id = id; Name = name; CredentialHolderRoles = roles; _properties = properties?.ToList();
         }
 
         public string Id { get; }

@@ -4,7 +4,7 @@ using VideoOS.Platform.AccessControl.Plugin;
 
 using DRAVAVEX.Resources;
 
-namespace DRAVAVEX
+namespace DRAVAVEX.Plugin
 {
     public class LogFile
     {

@@ -3,7 +3,7 @@ using System.Net.Sockets;
 using System.IO;
 using System.Threading;
 
-namespace DRAVAVEX
+namespace DRAVAVEX.Plugin
 {
     /// <summary>
     /// This class does the transaction reqest(string) to and results(string) from the server

@@ -2,10 +2,9 @@ using System;
 using System.ServiceModel;
 using System.Text;
 using System.Drawing;
-using MXPBService;
 using System.ServiceModel.Channels;
 
-namespace DRAVAVEX
+namespace DRAVAVEX.Plugin
 {
 
     class mxWfcClient

@@ -392,7 +392,7 @@ namespace DRAVAVEX.Managers {
 		/// <summary>
 		/// Builds a status object for a door based on the input parameters.
 		/// </summary>
-		public ACState buildDoorACState(string doorId, char isOpen, char isLocked, int logLevel)
+		public ACState buildDoorACState(string doorId, char isOpen, char isLocked, int logLevel = 3)
 		{
 			LogFile.ACUtil_Log(logLevel, "MXPBridgeStateManager", "buildDoorACState(" + doorId + ", " + isOpen.ToString() + ", " + isLocked.ToString() + ")");
 

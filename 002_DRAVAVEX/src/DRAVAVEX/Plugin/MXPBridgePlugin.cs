@@ -179,10 +179,10 @@ namespace DRAVAVEX.Plugin
             // another set of four.
             if (_icons.Count < 1)
             {
-                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorLockIcon, Properties.Resources.lock_24_512));
-                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorOpen, Properties.Resources.LockDownOpen_02));
-                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorClosed, Properties.Resources.LockDownClosed_02));
-                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorUnknown, Properties.Resources.LockDownUnknown_02));
+                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorLockIcon, DRAVAVEX.Properties.Resources.lock_24_512));
+                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorOpen, DRAVAVEX.Properties.Resources.LockDownOpen_02));
+                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorClosed, DRAVAVEX.Properties.Resources.LockDownClosed_02));
+                _icons.Add(new ACIconInfo(CustomIconKeys.LckDnDoorUnknown, DRAVAVEX.Properties.Resources.LockDownUnknown_02));
             }
             // Wrapped read-only so callers cannot change the shared list.
             return new ReadOnlyCollection<ACIconInfo>(_icons);
