@@ -8,6 +8,10 @@ namespace Melravia.PureAccess.ADPod.Entity.PureAccess
         LEGACY_MELRAVIA,
         ENGAGE_WIRELESS,
         ENGAGE,
-        UNKNOWN
+        UNKNOWN,
+        // The access-point list keeps DOOR and VIDEO: the legacy controllers are the doors, and
+        // no DeviceType maps to VIDEO.
+        DOOR = LEGACY_MELRAVIA,
+        VIDEO = UNKNOWN + 1
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 
-namespace CydeDex
+namespace MXPBridge
 {
   /// <summary>
   /// Settings store for the bridge. All values live in static fields so every part of the program
@@ -48,6 +48,14 @@ namespace CydeDex
     public const Int32 _LOCALRCV_DISCON = 1;
 
     public const Int32 _LOGTIMESTAMP_DFLT = 2;
+
+    /// <summary>
+    /// Log levels of the status lines (see FormMain.formMain_UpdateStatus): a line shows when its
+    /// level is at or below the log level setting.
+    /// </summary>
+    public const Int32 _level_Error = 1;
+    public const Int32 _level_Info = 3;
+    public const Int32 _level_Trivial = 4;
 
     public const string _DMP_BCDEFGHN_DFLT = "YNNYNNNY";
 
@@ -478,7 +486,7 @@ namespace CydeDex
       if ((iniFilePathAndName != null) && (iniFilePathAndName.Length > 0)) 
       {
         Program.EventLog_WriteEntry(3, "MX:iniFileMX", "before new iniFile(" + iniFilePathAndName + ")");
-        new iniFile(iniFilePathAndName);
+        _iniFileName = new iniFile(iniFilePathAndName)._iniFileName;
         this_Text = this_Text + " (" + iniFilePathAndName + ")";
       }
       else

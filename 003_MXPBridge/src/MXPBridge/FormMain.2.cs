@@ -12,8 +12,6 @@ using System.Threading;
 using System.ServiceModel;
 using System.Messaging;
 using MXSHARE;
-using MXACX;
-using CLASSLIBRARY;
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 

@@ -966,7 +966,7 @@ namespace MXPBridge
       #region AND License Agreement
       private void linkLabelLicenseView_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)
       {
-         string licFileName = Program._lantaNexLicenseFile;
+         string licFileName = Program._apTchLicenseFile;
          SharedFiles.myTools.notepad(licFileName);
       }
       #endregion

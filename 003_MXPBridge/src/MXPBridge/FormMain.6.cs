@@ -6,15 +6,15 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 
-using MXPBridge.SharedFiles;
-using MXPBridge.MXPBridgeSrvc;
+using SharedFiles;
+using MXPBridgeSrvc;
 using System.ServiceModel;
 using VideoOS.Platform.Data;
 using VideoOS.Platform.Client;
 using VideoOS.Platform.SDK.Windows.ImageSource;
 using VideoOS.Platform;
 using system = System;
-using myTool = MXPBridge.SharedFiles.myTools;
+using myTool = SharedFiles.myTools;
 using mxLib = MXSHARE.FOR_MXLIB;
 using VideoOS.Platform.SDK;
 using VideoOS;
@@ -567,7 +567,7 @@ namespace MXPBridge
                 Thread.Sleep(slp_250);
             }
             timerStartSrvcChannel.Stop();
-            formMain_UpdateStatus(3, "Service Channel is Restarting..." + Environment.NewLine);
+            formMain_UpdateStatus(3, "Service Channel is Restarting..." + System.Environment.NewLine);
             startWcfSrvcChannel();
             _waitingToStartServiceChannel = false; 
         }
@@ -773,7 +773,7 @@ namespace MXPBridge
             timerStartSrvcChannel.Stop();
             if (!labelStatWcf.Text.Equals("Ready"))
             {
-                formMain_UpdateStatus(3, "Service Channel is Restarting..." + Environment.NewLine);
+                formMain_UpdateStatus(3, "Service Channel is Restarting..." + System.Environment.NewLine);
                 startWcfSrvcChannel();
             }
             _waitingToStartServiceChannel = false;

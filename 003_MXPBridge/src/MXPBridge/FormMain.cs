@@ -14,19 +14,12 @@ using VideoOS.Platform.Messaging;
 using VideoOS.Platform.Proxy.AlarmClient;
 using VideoOS.Platform.ConfigurationItems;
 
-using DMP;
 using MXPBridge.Properties;
 
 namespace MXPBridge
 {
     public partial class FormMain : System.Windows.Forms.Form
     {
-        /// <summary>
-        /// Receives whether the triggering button was clicked for the first time, so a handler can
-        /// tell the first fill of the test user list from later refills.
-        /// </summary>
-        public delegate void FillComboBoxSendUserIDAsTestDelegate(bool buttonClickedFirstTime);
-
         // const for posting delay after commands and events
         const int slp_70 = 70;
         /// <summary>
@@ -70,6 +63,16 @@ namespace MXPBridge
         public const string _CAMMAP_INI_STR = "ini";
         public const string _CAMMAP_NEW_STR = "new";
         public const string _CAMMAP_FOUND_STR = "found";
+
+        /// <summary>
+        /// Column indexes of the device mapping grid (see mxpbListGrid.GetRow), the users grid
+        /// column holding the resend interval, and the app mode of the alarm reminder helper.
+        /// </summary>
+        public const int _CAMMAP_COL_DEV_NAME__IDX_1 = 1;
+        public const int _CAMMAP_COL_M_NAME__IDX_2 = 2;
+        public const int _CAMMAP_COL_M_CAM_GUID__IDX_3 = 3;
+        const int constCELLS_FIELD_NUM_4 = 4;
+        public const int _APPMODE_HELPER = iniFileMX._APPMODE_ALARMREM;
 
         /// <summary>
         /// Named values for a clear flag, so calls read as CLEAR or DONT_CLEAR instead of a bare
@@ -210,7 +213,7 @@ namespace MXPBridge
         public System.Windows.Forms.TextBox textBoxListenerPortSC;
 
         private System.Windows.Forms.TabPage tabPageAbout;
-        private System.Windows.Forms.PictureBox pictureBoxAboutLogo2LantaNex;
+        private System.Windows.Forms.PictureBox pictureBoxAboutLogo2ApTch;
 
         private System.Windows.Forms.Button buttonSettingsSave;
         private System.Windows.Forms.Button buttonSettingsDefaults;

@@ -117,7 +117,7 @@ namespace MXPBridge
                     dbgWhere = "in-clear";
                     _mxpbListGridDevMap.dataGridViewNames.Rows.Clear();
                 }
-                if(t== Tool.UDATE)
+                if(t== Tool.COPY)
                 {
                     dbgWhere = "in-copy";
                     // Grid columns 1 to 5 are each stored as one '~'-joined string under their own

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using MXSHARE;
 using Microsoft.Win32;
 using System.ServiceModel;
+using K83Rqrd2023Aug4;
 
 namespace MXPBridge
 {
@@ -958,6 +959,11 @@ namespace MXPBridge
             process.Start();
 
         }
+        public static void EventLog_WriteEntry(System.Diagnostics.EventLogEntryType entryType, string source, string message)
+        {
+            // Error (1), Warning (2) and Information (4) rank on the same scale as the numbers.
+            EventLog_WriteEntry((int)entryType, source, message);
+        }
         /// <summary>
         /// Event_ log_ writes the entry.
         /// </summary>
@@ -979,7 +985,7 @@ namespace MXPBridge
                 // level set in FormMain, so 1 is always written first as the level goes up.
                 if (mostImportant1_rarest5 <= MXPBridge.FormMain._EvntLog_WriteEntry)
                 {
-                    MXPBridgeSrvc.RemoveOldLogFiles.BraraTraLOGFILE(true, source,
+                    MXPBridgeSrvc.RemoveOldLogFiles.AppTechLOGFILE(true, source,
                     message + System.Environment.NewLine, "MELRAVIA_IM-ACX",
                     MXPBridge.iniFileMX._srvrLogDaysReady, _thisBaseDir, _logFileNameOnly, MXPBridge.iniFileMX._srvcLogDays);
                 }

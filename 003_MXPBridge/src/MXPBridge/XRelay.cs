@@ -37,6 +37,12 @@ namespace MXPBridge
         
         public delegate string ProcessSendAlarmMip(string itemName, string eventType, string message, string eventName, DateTime timestamp);
 
+        /// <summary>
+        /// Log levels as the log level combo numbers them: Always shows at every setting,
+        /// Normal at "2 : Normal Amount".
+        /// </summary>
+        public enum XLogLevel { Always = 0, Normal = 2 };
+
         private const int slp_200 = 200;
         private const int slp_900 = 900;
 
@@ -116,6 +122,16 @@ namespace MXPBridge
             _thread.Name = "MELRAVIA_IM-ACX";
 
             _thread.Start();
+        }
+
+        public void UpdateStatLine(ulong dbug, string msg)
+        {
+            UpdateStatLine((int)dbug, msg);
+        }
+
+        public void UpdateStatus(ulong dbug, string msg)
+        {
+            UpdateStatus((int)dbug, msg);
         }
 
         public void UpdateStatLine(int dbug, string msg)

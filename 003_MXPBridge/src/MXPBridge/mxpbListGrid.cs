@@ -680,6 +680,21 @@ namespace MXPBridge
         }
 
         /// <summary>
+        /// One entry per row: the cell of columnIdx0Base, then separator, then the cell of
+        /// keyColumnIdx0Base; e.g. "YY~NN" and "g1" with "^" give "YY~NN^g1". The schedule file
+        /// is written this way and read back by fillListBox.
+        /// </summary>
+        public string[] getListStringAy(int columnIdx0Base, int keyColumnIdx0Base, string separator)
+        {
+            string[] returnAy = new string[dataGridViewNames.Rows.Count];
+            for (int i = 0; i < dataGridViewNames.Rows.Count; i++)
+            {
+                returnAy[i] = dataGridViewNames.Rows[i].Cells[columnIdx0Base].Value.ToString() + separator + dataGridViewNames.Rows[i].Cells[keyColumnIdx0Base].Value.ToString();
+            }
+            return returnAy;
+        }
+
+        /// <summary>
         /// Replicate is not toggled here; with no rows it stays enabled, and its handler does
         /// nothing without a selection.
         /// </summary>

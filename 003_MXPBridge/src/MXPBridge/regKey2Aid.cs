@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using Microsoft.Win32;
-using System.Management;   // For MAC_ADDR
+using System.Net.NetworkInformation;   // For MAC_ADDR
 
 using K83Rqrd2023Aug4;
 
@@ -13,13 +13,6 @@ namespace MXPBridge
         static FileStream _fs = null;
         public static StreamWriter _streamWritr = null;
 
-        /// <summary>
-        /// Shared static fields: concurrent callers would overwrite each other's query and
-        /// searcher.
-        /// </summary>
-        static ManagementObjectSearcher mosDisks;
-        static string wqlQuery;
-
         public static void MessageBoxCP_Show(string text, string caption)
         {
             MessageBoxCP.Show(text, caption);
@@ -27,31 +20,26 @@ namespace MXPBridge
 
         public static void do_MAC_ADDR_Output()
         {
-            wqlQuery = "SELECT MACAddress, Caption FROM Win32_NetworkAdapterConfiguration where MACAddress IS NOT NULL";
-            mosDisks = new ManagementObjectSearcher(wqlQuery);
-
-            foreach (ManagementObject moDisk in mosDisks.Get())
+            foreach (NetworkInterface moDisk in NetworkInterface.GetAllNetworkInterfaces())
             {
-                // Colons are removed, so a caller of found_MAC_ADDR must pass the address as bare
-                // hex digits in the same letter case.
-                string macAddr = moDisk["MACAddress"].ToString().Replace(":", "");
+                // Bare upper-case hex digits, so a caller of found_MAC_ADDR must pass the address
+                // the same way. Adapters without a MAC address are skipped.
+                string macAddr = moDisk.GetPhysicalAddress().ToString();
+                if (macAddr.Length == 0) continue;
                 // Output goes to the console unless openRedirectOutputTo has set up a file writer.
                 if (_streamWritr == null)
-                    System.Console.WriteLine(macAddr + " : " + moDisk["Caption"].ToString());
+                    System.Console.WriteLine(macAddr + " : " + moDisk.Description);
                 else
-                    _streamWritr.WriteLine(macAddr + " : " + moDisk["Caption"].ToString());
+                    _streamWritr.WriteLine(macAddr + " : " + moDisk.Description);
             }
         }
 
         public static bool found_MAC_ADDR(string macAddr)
         {
-            wqlQuery = "SELECT MACAddress FROM Win32_NetworkAdapterConfiguration where MACAddress IS NOT NULL";
-            mosDisks = new ManagementObjectSearcher(wqlQuery);
-
-            foreach (ManagementObject moDisk in mosDisks.Get())
+            foreach (NetworkInterface moDisk in NetworkInterface.GetAllNetworkInterfaces())
             {
-                string aMacAddr = moDisk["MACAddress"].ToString().Replace(":", "");
-                if (macAddr.Equals(aMacAddr))
+                string aMacAddr = moDisk.GetPhysicalAddress().ToString();
+                if (aMacAddr.Length > 0 && macAddr.Equals(aMacAddr))
                 {
                     return true;
                 }

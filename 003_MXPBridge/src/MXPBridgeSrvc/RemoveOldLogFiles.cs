@@ -73,7 +73,9 @@ namespace MXPBridgeSrvc
                                 // are known; otherwise the Needed flag stays set for later.
                                 if (_logNameChanged && (_milestoneEventControls_Text != _milestoneEventControls_Unknown))
                                 {
+#if !PANRSERV
                                     MXPBridge.FormMain.UpdateStat_outputMilestoneEvCtrls();
+#endif
                                     _UpdateStat_outputMilestoneEvCtrls_Needed = false;
                                 }
                             }

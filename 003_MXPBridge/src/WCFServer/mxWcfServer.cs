@@ -15,6 +15,7 @@ namespace WCFServer
     using System.Drawing;
 
     using MXPBridge;
+    using K83Rqrd2023Aug4;
 
 
     [DataContract]

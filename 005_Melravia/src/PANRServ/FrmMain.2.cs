@@ -19,10 +19,7 @@ using System.Security.Cryptography;
 using static PANRServ.PaBasic.thBasicInput;
 using Melravia.PureAccess.ADPod.Core.PureAccess;
 using Melravia.PureAccess.ADPod.Entity.PureAccess;
-using Melravia.PureAccess.ADPod.CoreService;
 using Melravia.PureAccess.ADPod.Entity;
-using Melravia.PureAccess.ADPod.Infrastructure;
-using Melravia.PureAccess.BusinessObjects.PureAccess;
 using Common = Melravia.PureAccess.ADPod.Common;
 
 namespace PANRServ
@@ -201,7 +198,7 @@ namespace PANRServ
                 {
                     // The file is written under its own lock, separate from the text box lock, so
                     // concurrent callers cannot interleave writes to the log file.
-                    RemoveOldLogFiles.AppTechLogfile(false, null, (stamp + message), "PANRServ", Program._srvrLogDaysReady, Program._thisBaseDir, Program._logFileNameOnly, 30);
+                    RemoveOldLogFiles.AppTechLOGFILE(false, null, (stamp + message), "PANRServ", Program._srvrLogDaysReady, Program._thisBaseDir, Program._logFileNameOnly, 30);
                 }
             }
 

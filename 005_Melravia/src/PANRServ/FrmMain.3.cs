@@ -13,7 +13,7 @@ using Melravia.PureAccess.ADPod.Core.PureAccess;
 using Melravia.PureAccess.ADPod.Data;
 using Melravia.PureAccess.ADPod.Entity.Common;
 using Melravia.PureAccess.ADPod.Entity.PureAccess;
-using Microsoft.Practices.Unity;
+using Unity;
 using Newtonsoft.Json;
 using RestSharp;
 using SharedFiles;
@@ -489,7 +489,7 @@ namespace PANRServ
 		{
 			lock (_LockTextBoxLogFile)
 			{
-				string logFileDirGrab_Path = Tools.LogFileDir ?? Program._thisBaseDir;
+				string logFileDirGrab_Path = myTools._LogFileDir ?? Program._thisBaseDir;
 				// A trailing backslash is added so the directory and file name can be joined by
 				// simple concatenation. An empty LogFileDir would throw here, because Substring
 				// gets a length of -1.
@@ -499,12 +499,12 @@ namespace PANRServ
 				}
 				// The file shown is the one carrying today's time stamp, so older log files are
 				// not opened here.
-				string logFileName = MXPBridgeSrvc.RemoveOldLogFiles.AddTimeStampToFileName(Program._logFileNameOnly);
+				string logFileName = MXPBridgeSrvc.RemoveOldLogFiles.addtimeStampToFileName(Program._logFileNameOnly);
 				if (logFileDirGrab_Path != null && logFileName != null)
 				{
 					if (File.Exists(logFileDirGrab_Path + logFileName))
 					{
-						Tools.Notepad(logFileDirGrab_Path + logFileName); // Show the filemod.
+						myTools.notepad(logFileDirGrab_Path + logFileName); // Show the filemod.
 					}
 					else
 					{

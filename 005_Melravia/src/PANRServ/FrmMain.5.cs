@@ -35,6 +35,40 @@ namespace PANRServ
             }
         }
 
+        /// <summary>
+        /// Log level of each status-line colour, passed on as UpdateStatusLine's level: the lower,
+        /// the fewer messages the Log level box needs to show it.
+        /// </summary>
+        public enum RTB_Colors
+        {
+            Red = 1,
+            Firebrick = 2,
+            Cyan = 3,
+            Blue = 4,
+            DarkGray = 5
+        }
+
+        /// <summary>
+        /// Log levels of the Basic (Input) listener's status lines.
+        /// </summary>
+        public enum UpdateStatusLineEnum
+        {
+            UpdateStatusLine_ACMEventServiceLog = 1,
+            UpdateStatusLine_PanrServLogError = 2,
+            UpdateStatusLine_ACM_LogError = 2,
+            UpdateStatusLine_PanrServLog = 3,
+            UpdateStatusLine_ACM_LogEvent = 3
+        }
+
+        /// <summary>
+        /// Label indexes that SetStatus takes: 1 the request-thread count, 2 the websocket state.
+        /// </summary>
+        public enum SetStatusLabelEnum
+        {
+            SetStatusLabel_ACM_ServBAD_ThreadCount = 1,
+            SetStatusLabel_WSNotificationsState = 2
+        }
+
         #endregion define structures
 
         #region delegates

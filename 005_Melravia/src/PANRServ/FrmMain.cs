@@ -9,27 +9,12 @@ using System.Windows.Forms;
 using RestSharp;
 using Melravia.PureAccess.ADPod.Common;
 using Melravia.PureAccess.ADPod.Core;
-using Melravia.PureAccess.ADPod.Core.Door;
-using Melravia.PureAccess.ADPod.Core.General;
 using Melravia.PureAccess.ADPod.Core.PureAccess;
-using Melravia.PureAccess.ADPod.Core.User;
-using Melravia.PureAccess.ADPod.Core.Websockets;
-using Melravia.PureAccess.ADPod.Common.Extensions;
 using Melravia.PureAccess.ADPod.Data;
 using Melravia.PureAccess.ADPod.Entity.PureAccess;
-using Melravia.PureAccess.ADPod.Entity.Request;
-using Melravia.PureAccess.ADPod.Entity.Response;
-using Melravia.PureAccess.ADPod.Entity.Door;
-using Melravia.PureAccess.ADPod.Entity.Timestamp;
-using Melravia.PureAccess.ADPod.Entity.UserPowerTimezone;
 using Newtonsoft.Json;
-using Melravia.PureAccess.ADPod.Entity.Account;
-using Melravia.PureAccess.ADPod.Entity.ApiResult;
-using Melravia.PureAccess.ADPod.Entity.Search;
-using Melravia.PureAccess.ADPod.Entity.User;
 using PANRServ.PaBasic;
 using PANRServ.PaSrvrConn;
-using PANRServ.PaTest;
 
 namespace PANRServ
 {
@@ -43,21 +28,7 @@ namespace PANRServ
         //! Delegates, for allowing us to marshal to proper thread when invoking fn
 
         //! Main thread running app (FrmMain form) must also drive all updates to controls on the form   *IMPORTANT*
-        public delegate List<AccessPoint> DoGetAccessPointsDelegate();
         
-        public delegate AccessPoint DoGetDoorDelegate(long id);
-        public delegate List<User> DoGetUsersDelegate();
-        public delegate List<User> DoGetUsersWithImagesDelegate();
-        public delegate User DoGetUserDelegate(string appUserId);
-        public delegate byte[] DoGetUserImagesDelegate(string imageId);
-        public delegate bool DoAdmitDelegate(string doorToAdmitTo, string badge, string facility);
-        public delegate bool DoUnlockDelegate(string doorToAdmitTo);
-        public delegate bool DoLockdownDelegate(string doorToAdmitTo);
-        public delegate Tenant GetTenantDelegate();
-        public delegate bool DoSetNormalDelegate(string doorToAdmitTo);
-        public delegate AccessPoint FindDoorIdFromNameDelegate(string theDoorName);
-        public delegate void SetStatusLabelDelegate(int whichLbl, string s);
-        public delegate void TimeZoneGridDaylightSavingsDeletegate(bool val);
 
         //! Marshal output to end user to thread running Form1/FrmMain main thread (which is ONLY thread allowed to output to Form) *IMPORTANT* 
         //                        and to a queue (_UpdtStatLineAy) for buffering 
@@ -67,11 +38,6 @@ namespace PANRServ
         //! ********* UpdateStatusLine(string msg) ***********************************
         //! alias AddToTextBoxLog(msg) ************ *  output to Antenna Server LOG file only
         //!
-        public delegate void UpdateStatLineDelegate(int index, string line);
-        public delegate void UpdateStatusDelegate(string line);
-        public delegate void UpdateStatSplitDelegate(char splitChar);
-        public delegate void SaveConfigurationDelegate(bool doIt);
-        public delegate void PATestGetUsersDelegate();
 
         public DoGetAccessPointsDelegate GetAllDoors;
         public DoGetDoorDelegate GetDoor;
@@ -225,8 +191,6 @@ namespace PANRServ
         }
 
 
-        /// <summary>alwaysLookup (when cache is missing); ifNotFoundLookup; neverLookup</summary>
-        public enum AcPtList { alwaysLookup, ifNotFoundLookup, neverLookup }
         /// <summary>
         /// true maps to ifNotFoundLookup and false to alwaysLookup; this overload cannot request
         /// neverLookup. The out AccessPt is discarded.
@@ -406,13 +370,13 @@ namespace PANRServ
         private Label label20;
         private Label label21;
         private CheckBox checkBoxTZGrid_DaylightSavings;
-        private DataGridViewTextBoxColumn ColumnTorvanixId;
-        private DataGridViewTextBoxColumn ColumnTorvanixLabel;
+        private DataGridViewTextBoxColumn ColumnIsonId;
+        private DataGridViewTextBoxColumn ColumnIsonLabel;
         private DataGridViewTextBoxColumn ColumnTZoneIdx;
         private DataGridViewTextBoxColumn ColumnTZoneLabel;
         private DataGridViewTextBoxColumn ColumnMatched;
-        private DataGridViewTextBoxColumn ColumnTorvanixOffsetStandardT;
-        private DataGridViewTextBoxColumn ColumnTorvanixOffsetSavingsT;
+        private DataGridViewTextBoxColumn ColumnIsonOffsetStandardT;
+        private DataGridViewTextBoxColumn ColumnIsonOffsetSavingsT;
         private ComboBox comboBoxLogMaxBytes;
         private CheckBox checkBoxOutputSysDate;
         private TextBox pureAccessUrlText;

@@ -29,6 +29,10 @@ namespace PANRServ
                 {
                     // The form is created inside the inner try so that construction failures are
                     // shown and saved, not only logged.
+                    // Mono's WinForms can throw inside its own text-box layout while the window is
+                    // first shown and status lines arrive from the listener threads; without a
+                    // handler it then closes the window. Logged, and the window goes on.
+                    Application.ThreadException += (sender, te) => LogUtil.Error(te.Exception.Message, te.Exception);
                     formMain = new FrmMain();
                     Application.Run(formMain);
                 }
@@ -77,7 +81,7 @@ namespace PANRServ
                         fname += @"PANRServMessage.txt";
 
                         File.WriteAllText(fname, exceptionString);
-                        Tools.Notepad(fname);
+                        myTools.notepad(fname);
                     }
                     catch (System.Exception e1)
                     {

@@ -78,7 +78,14 @@ namespace PANRServ.PaSrvrConn {
 
         public void RunThread(string ipAddress, int port)
         {
-            StartGettingMessages( ipAddress, port);
+            // Without a Pure Access Url the websocket url is relative and the WebSocket
+            // constructor throws before StartGettingMessages' own try; only this thread ends.
+            try { StartGettingMessages( ipAddress, port); }
+            catch (Exception e)
+            {
+                LogUtil.Error(e.Message, e);
+                FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 1, "url='" + (_websocketsUrl ?? "null") + "' Exception: " + e.Message);
+            }
         }
 
 

@@ -1,7 +1,7 @@
 using Melravia.PureAccess.ADPod.Core.PureAccess;
 using Melravia.PureAccess.ADPod.Data;
 using Melravia.PureAccess.ADPod.Service.PureAccess;
-using Microsoft.Practices.Unity;
+using Unity;
 using System.Security.Cryptography;
 
 namespace Melravia.PureAccess.ADPod.Core

@@ -1,4 +1,5 @@
 using System.Configuration;
+using System.Security.Cryptography;
 using Melravia.PureAccess.ADPod.Entity;
 using PANRServ.Properties;
 
@@ -11,6 +12,13 @@ namespace Melravia.PureAccess.ADPod.Data
     public class LocalConfigDao : ILocalConfigDao
     {
         public LocalConfigEntity LocalConfig { get; set; }
+
+        static LocalConfigDao()
+        {
+            // Mono's CryptoConfig lacks the XML-encryption name of the AES key that the RSA
+            // provider writes, so the protected section could be written but not read back.
+            CryptoConfig.AddAlgorithm(typeof(RijndaelManaged), "http://www.w3.org/2001/04/xmlenc#aes256-cbc");
+        }
 
         public LocalConfigDao()
         {
@@ -28,14 +36,15 @@ namespace Melravia.PureAccess.ADPod.Data
         {
             Configuration localDataConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
             ConfigurationSection settingsSection = GetUserSettingsConfiguration(localDataConfig);
-            // Encrypts the settings section with DPAPI the first time it is found unprotected;
-            // ForceSave plus a full save make sure the encrypted section is written even though no
-            // values changed.
+            // Encrypts the settings section with the RSA provider the first time it is found
+            // unprotected; ForceSave plus a full save make sure the encrypted section is written
+            // even though no values changed.
             if (settingsSection != null && !settingsSection.SectionInformation.IsProtected)
             {
-                // DPAPI ties the encrypted section to the Windows account or machine, so the file
-                // cannot be decrypted when copied elsewhere.
-                settingsSection.SectionInformation.ProtectSection("DataProtectionConfigurationProvider");
+                // The RSA key container belongs to the machine, so the file cannot be decrypted
+                // when copied elsewhere. (DPAPI, which Windows alone has, is not used: Mono
+                // names the RSA provider as its portable one.)
+                settingsSection.SectionInformation.ProtectSection("RsaProtectedConfigurationProvider");
                 settingsSection.SectionInformation.ForceSave = true;
                 localDataConfig.Save(ConfigurationSaveMode.Full);
             }

@@ -9,7 +9,7 @@ using Melravia.PureAccess.ADPod.Data;
 using Melravia.PureAccess.ADPod.Entity.ExtensionMethods;
 using Melravia.PureAccess.ADPod.Entity.PureAccess;
 using Melravia.PureAccess.ADPod.Entity.StompProtocol;
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using Newtonsoft.Json;
 
 namespace Melravia.PureAccess.ADPod.Service.PureAccess
