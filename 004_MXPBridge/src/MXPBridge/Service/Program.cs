@@ -24,7 +24,7 @@ namespace MXPBridge.Service
         /// </summary>
         public static bool doLog(Int32 serviceLogLevelForThisMsg)
         {
-            return (serviceLogLevelForThisMsg <= FormMain.comboBxLogCtrl_SelectedIndex);
+            return (serviceLogLevelForThisMsg <= MXPBridge.Program.formMain.comboBxLogCtrl_SelectedIndex);
         }
         /// <summary>
         /// The main entry point for the application.
