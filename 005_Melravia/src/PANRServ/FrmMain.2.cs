@@ -198,7 +198,10 @@ namespace PANRServ
                 {
                     // The file is written under its own lock, separate from the text box lock, so
                     // concurrent callers cannot interleave writes to the log file.
-                    RemoveOldLogFiles.AppTechLOGFILE(false, null, (stamp + message), "PANRServ", Program._srvrLogDaysReady, Program._thisBaseDir, Program._logFileNameOnly, 30);
+                    // Old log files are kept for the Service Log Days setting (30, as its Leave
+                    // handler gives, when the box does not hold a number).
+                    RemoveOldLogFiles.AppTechLOGFILE(false, null, (stamp + message), "PANRServ", Program._srvrLogDaysReady, Program._thisBaseDir, Program._logFileNameOnly,
+                        int.TryParse(textBoxSrvcLogDays_Text, out int srvcLogDays) ? srvcLogDays : 30);
                 }
             }
 

@@ -84,8 +84,6 @@ namespace PANRServ
             // reach the instance through PanrServForm.
             PanrServForm = this;
             InitializeComponent();
-            InitializeDependencies();
-            InitializeForm();
 
             this.GetAllDoors = new DoGetAccessPointsDelegate(GetAllAccessPoints);
             this.GetDoor = new DoGetDoorDelegate(GetAccessPointById);
@@ -109,6 +107,9 @@ namespace PANRServ
             // PATestGetUsersDlgt is assigned twice with the same target; the second assignment
             // replaces the first.
             PATestGetUsersDlgt = new PATestGetUsersDelegate(PaTestGetUsers);
+            // After the delegates: the cloud library logs through them while it is built.
+            InitializeDependencies();
+            InitializeForm();
         }
 
         private static PaSrvrConn.TcpClientThreadClass _myThreadClassObject;
@@ -411,6 +412,7 @@ namespace PANRServ
                 this.comboBoxLogMaxBytes_Text = ensure_LogMaxBytes_txt(configManager.LocalConfig.LogMaxBytes);
                 this.txtPureAccessPassword_Text = _txtPureAccessPassword_Text_WAS = configManager.LocalConfig.PAPassword;
                 this.textBoxLockXSecondsAfterAdmit_Text = configManager.LocalConfig.LockXSecondsAfterAdmit;
+                textBoxLockXSecondsAfterAdmit_Leave(null, null);    // the seconds the delayed NORMAL RESET waits
                 // bool.Parse throws on an empty or non-boolean value, which skips everything that
                 // follows in this block.
                 this.checkBoxPureAccessUrlStripPort.Checked = _checkBoxPureAccessUrlStripPort = bool.Parse(configManager.LocalConfig.UrlStripPort);

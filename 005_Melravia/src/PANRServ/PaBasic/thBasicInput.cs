@@ -490,7 +490,7 @@ namespace PANRServ.PaBasic
                     if (!long.TryParse(text10, out id2))
                         id2 = 0L;
                     var text12 =
-                        (string) FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.GetUsersWithImages,
+                        (string) FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.GetUserImages,
                             new object[] {id2});
                     FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine,
                         new object[] {2, "IDFILE IMAGES" + text12 + "|"});
@@ -518,10 +518,10 @@ namespace PANRServ.PaBasic
                 {
                     FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine,
                         new object[] {2, "Received request for 'ADMIT'"});
-                    // The access point lookup is tried first; a negative Id falls back to looking
-                    // the door up by name through the form.
+                    // The access point cache is tried first; a door not in it (Id 0) falls back to
+                    // looking the door up by name through the form.
                     var id3 = FrmMain.GetAccessPointFromName(text13).Id;
-                    if (id3 < 0L)
+                    if (id3 <= 0L)
                         id3 = (long) FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.FindDoorIdFromName,
                             new object[] {text13});
                     var text15 =

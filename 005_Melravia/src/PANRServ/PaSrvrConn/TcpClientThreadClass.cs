@@ -396,12 +396,6 @@ namespace PANRServ.PaSrvrConn {
                     };
 
 
-                    if (!ws.IsAlive)
-                    {
-                        FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 2, "WebSocket (for events) CONNECTING to " + _websocketsUrl + " ...");
-                        ws.Connect();
-                    }
-
                     // Fetches the tenant only when the logged-in user changed. A reply of "-1" or
                     // null keeps the old tenant id.
                     if (_userId != null && _userId_onLastLogin != _userId)
@@ -418,6 +412,13 @@ namespace PANRServ.PaSrvrConn {
                             // so the same failing user is not retried every session.
                             _userId_onLastLogin = FrmMain.StringToInt32TrimAtCharIfFound(_userId, ',').ToString();            // if GetTenant fails, just save userid:(-1.. without Characters at End)
                         }
+                    }
+
+                    // Connect subscribes (OnWsOpen) with _tenantId, so the tenant is fetched first.
+                    if (!ws.IsAlive)
+                    {
+                        FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 2, "WebSocket (for events) CONNECTING to " + _websocketsUrl + " ...");
+                        ws.Connect();
                     }
 
                     if (FrmMain.ComboBoxWsUserNeeded)

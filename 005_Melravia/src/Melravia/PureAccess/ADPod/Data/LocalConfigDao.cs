@@ -1,5 +1,6 @@
 using System.Configuration;
 using System.Security.Cryptography;
+using System.Xml;
 using Melravia.PureAccess.ADPod.Entity;
 using PANRServ.Properties;
 
@@ -47,6 +48,17 @@ namespace Melravia.PureAccess.ADPod.Data
                 settingsSection.SectionInformation.ProtectSection("RsaProtectedConfigurationProvider");
                 settingsSection.SectionInformation.ForceSave = true;
                 localDataConfig.Save(ConfigurationSaveMode.Full);
+            }
+            // The values SaveLocalConfig wrote into this protected section (under Mono the only
+            // copy, see there) are given to Settings.Default; a setting the user never saved has
+            // no value here under Mono and keeps its default.
+            if (settingsSection != null)
+            {
+                foreach (SettingElement element in ((ClientSettingsSection)settingsSection).Settings)
+                {
+                    if (element.Value.ValueXml != null)
+                        Settings.Default[element.Name] = element.Value.ValueXml.InnerText;
+                }
             }
 
             LocalConfig.PAUrl = Settings.Default.PureAccessUrl;
@@ -111,6 +123,20 @@ namespace Melravia.PureAccess.ADPod.Data
                 // Writes every listed field together; any LocalConfig field missing from this list
                 // is never persisted.
                 Settings.Default.Save();
+
+                // Mono keeps Settings.Default's user file apart from the one opened here (and
+                // saves no value over a default of PANRServ.exe.config), so the values are also
+                // written into this file's protected section, which stays encrypted on disk. On
+                // Windows both are the same file, reopened here after Settings.Default wrote it.
+                localDataConfig = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
+                ClientSettingsSection savedSection = (ClientSettingsSection)GetUserSettingsConfiguration(localDataConfig);
+                foreach (SettingsPropertyValue value in Settings.Default.PropertyValues)
+                {
+                    SettingElement element = savedSection.Settings.Get(value.Name);
+                    element.Value.ValueXml = new XmlDocument().CreateElement("value");
+                    element.Value.ValueXml.InnerText = (string)value.SerializedValue;
+                }
+                localDataConfig.Save(ConfigurationSaveMode.Full);
             }              
         }
 
