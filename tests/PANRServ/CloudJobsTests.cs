@@ -39,6 +39,7 @@ namespace PANRServTests
 
         public PanrServAgainstStandIn()
         {
+            FrmMain._appClosing = false;
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Bridge.sln"))) root = Path.GetDirectoryName(root);
             string project = Path.Combine(root, "stubs", "PureAccessServer"), bin = Path.Combine(project, "bin", "Debug", "net10.0");
@@ -172,7 +173,12 @@ namespace PANRServTests
         }
     }
 
-    public class CloudJobsTests : IClassFixture<PanrServAgainstStandIn>
+    // One PANRServ a test process: the job tests and the tabs' cloud tests share it.
+    [CollectionDefinition("cloud")]
+    public class CloudCollection : ICollectionFixture<PanrServAgainstStandIn> { }
+
+    [Collection("cloud")]
+    public class CloudJobsTests
     {
         const string Logon = "<LOGON><mx><mxpass>|";
         readonly PanrServAgainstStandIn panrServ;

@@ -233,25 +233,14 @@ namespace PANRServTests
         }
     }
 
-    // The cloud's stand-in and PANRServ's window, as the other cloud jobs have them; a closed window
-    // before it leaves the closing flag set, which is cleared first.
-    public sealed class StandInForTabs : IDisposable
-    {
-        public readonly PanrServAgainstStandIn PanrServ;
-        public StandInForTabs()
-        {
-            FrmMain._appClosing = false;
-            PanrServ = new PanrServAgainstStandIn();
-        }
-        public void Dispose() => PanrServ.Dispose();
-    }
-
-    public class CloudTabsTests : IClassFixture<StandInForTabs>
+    // The cloud's stand-in and PANRServ's window, shared with the other cloud jobs.
+    [Collection("cloud")]
+    public class CloudTabsTests
     {
         readonly PanrServAgainstStandIn panrServ;
         readonly FrmMain form = FrmMain.PanrServForm;
 
-        public CloudTabsTests(StandInForTabs standIn) { panrServ = standIn.PanrServ; }
+        public CloudTabsTests(PanrServAgainstStandIn standIn) { panrServ = standIn; }
 
         T OnWindow<T>(Func<T> job) => (T)form.Invoke(job);
 
