@@ -15,6 +15,7 @@ using Melravia.PureAccess.ADPod.Entity.StompProtocol;
 using Newtonsoft.Json;
 using PANRServ;
 using PANRServ.PaBasic;
+using PANRServ.PaSrvrConn;
 using Xunit;
 
 namespace PANRServTests
@@ -33,7 +34,8 @@ namespace PANRServTests
         readonly List<string> cloudSaid = new List<string>();
         readonly StringBuilder received = new StringBuilder();
         readonly TcpListener output = new TcpListener(IPAddress.Loopback, 0);
-        readonly Process cloud;
+        readonly string bin;
+        Process cloud;
         Thread ui;
         readonly int cloudPort = FreePort(), inputPort = FreePort();
 
@@ -42,21 +44,35 @@ namespace PANRServTests
             FrmMain._appClosing = false;
             string root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Bridge.sln"))) root = Path.GetDirectoryName(root);
-            string project = Path.Combine(root, "stubs", "PureAccessServer"), bin = Path.Combine(project, "bin", "Debug", "net10.0");
-            string dotnet = Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet";
+            string project = Path.Combine(root, "stubs", "PureAccessServer");
+            bin = Path.Combine(project, "bin", "Debug", "net10.0");
             if (!File.Exists(Path.Combine(bin, "PureAccessServer.dll")))
-                Process.Start(new ProcessStartInfo(dotnet, "build \"" + project + "\"") { UseShellExecute = false }).WaitForExit();
-            cloud = Process.Start(new ProcessStartInfo(dotnet, $"\"{Path.Combine(bin, "PureAccessServer.dll")}\" --port {cloudPort}")
-                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
-            cloud.OutputDataReceived += (s, e) => { if (e.Data != null) lock (cloudSaid) cloudSaid.Add(e.Data); };
-            cloud.BeginOutputReadLine();
-            try { Start(bin); }
+                Process.Start(new ProcessStartInfo(Dotnet, "build \"" + project + "\"") { UseShellExecute = false }).WaitForExit();
+            try { StartCloud(); Start(); }
             catch (Exception) { Dispose(); throw; }
         }
 
-        void Start(string bin)
+        static string Dotnet => Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet";
+
+        // The stand-in on its port; what it says from then on is what CloudSaid looks in.
+        public void StartCloud()
         {
+            lock (cloudSaid) cloudSaid.Clear();
+            cloud = Process.Start(new ProcessStartInfo(Dotnet, $"\"{Path.Combine(bin, "PureAccessServer.dll")}\" --port {cloudPort}")
+                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+            cloud.OutputDataReceived += (s, e) => { if (e.Data != null) lock (cloudSaid) cloudSaid.Add(e.Data); };
+            cloud.BeginOutputReadLine();
             Until(() => CloudSaid("PureAccessServer (stand-in) on"), () => "the stand-in did not start");
+        }
+
+        public void StopCloud()
+        {
+            cloud.Kill();
+            cloud.WaitForExit();
+        }
+
+        void Start()
+        {
             // cert-sync --user makes the user's trust store hold the given list; when it replaces a
             // certificate of the same name (localhost) the store is left empty, and a second run adds it.
             for (int i = 0; i < 2; i++)
@@ -112,7 +128,7 @@ namespace PANRServTests
             settings[name] = value;
         }
 
-        static void Until(Func<bool> done, Func<string> failure, int seconds = 90)
+        public static void Until(Func<bool> done, Func<string> failure, int seconds = 90)
         {
             for (var end = DateTime.Now.AddSeconds(seconds); !done(); Thread.Sleep(50))
                 if (DateTime.Now > end) throw new TimeoutException(failure());
@@ -136,11 +152,19 @@ namespace PANRServTests
             }
         }
 
-        // What arrived on the Output port, once it holds the pattern.
-        public string Output(string pattern)
+        public int OutputLength { get { lock (received) return received.Length; } }
+
+        // What arrived on the Output port (from the given length on), once it holds the pattern.
+        public string Output(string pattern, int from = 0)
         {
-            Until(() => { lock (received) return Regex.IsMatch(received.ToString(), pattern); }, () => "no " + pattern + " on the Output port in: " + received, 60);
+            Until(() => { lock (received) return Regex.IsMatch(received.ToString(from, received.Length - from), pattern); }, () => "no " + pattern + " on the Output port in: " + received, 60);
             lock (received) return received.ToString();
+        }
+
+        public bool Logged(string part)
+        {
+            var form = FrmMain.PanrServForm;
+            return (bool)form.Invoke((Func<bool>)(() => form.textBoxLog.Text.Contains(part)));
         }
 
         // One Basic Input connection: the message, then the reply until <ACK>| or <?>|.
@@ -165,7 +189,7 @@ namespace PANRServTests
             if (form != null && form.IsHandleCreated) form.Invoke((MethodInvoker)form.Close);
             ui?.Join(TimeSpan.FromSeconds(60));
             FrmMain._formLoadComplete = false;    // as before any window loaded, for the other PANRServ tests
-            try { cloud.Kill(); } catch (InvalidOperationException) { }
+            try { cloud?.Kill(); } catch (InvalidOperationException) { }
             output.Stop();
             foreach (var setting in settingsBefore) settings[setting.Key] = setting.Value;
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", xdgDataHome);
@@ -202,6 +226,23 @@ namespace PANRServTests
             panrServ.Output(@"<TAMPER><Garage>\|");
         }
 
+        // Job 1 after the cloud was away: the websocket session runs again (a failed connect waits the
+        // code's 30 s first), the tenant, unknown as before a first fetch and not to be had while the
+        // cloud is down, is fetched again, and the events and the lock reset flow as before.
+        [Fact]
+        public void After_the_cloud_was_away_the_tenant_is_fetched_again_and_events_flow()
+        {
+            TcpClientThreadClass._tenantId = "";
+            TcpClientThreadClass._userId_onLastLogin = "?";
+            panrServ.StopCloud();
+            PanrServAgainstStandIn.Until(() => panrServ.Logged("MAY-NEED-ATTENTION: GetTenant() Failed"), () => "no failed tenant fetch while the cloud was away");
+            panrServ.StartCloud();
+            PanrServAgainstStandIn.Until(() => panrServ.CloudSaid("STOMP SUBSCRIBE id:tenant-status-7"), () => "PANRServ did not subscribe to tenant 7 again");
+            int from = panrServ.OutputLength;
+            panrServ.Cloud("/api/v2/accesspoints/commands", "[{\"id\":11,\"command\":\"admit\"}]");
+            panrServ.Output(@"<ADMIT><Main><Remote Unlock>[^|]*\|.*<NORMAL( RESET)?><Main><>\|", from);
+        }
+
         // Job 2: MXPBridge's queries and door commands, answered from the cloud. The ADMIT comes
         // before any door query, so the door is not yet in PANRServ's door cache.
         [Fact]
@@ -214,6 +255,20 @@ namespace PANRServTests
             Assert.Matches(@"<ALL IDFILE><86>\|.*<ALL IDFILE><87>\|<END IDFILE>\|<ACK>\|$", panrServ.Ask(Logon + "<QUERY><ALL IDFILE>|"));
             Assert.Matches(@"<IDFILE IMAGES><86><86\.jpg>.*<END IDFILE>\|<ACK>\|$", panrServ.Ask(Logon + "<QUERY><IDFILE IMAGES><86>|"));
             Assert.True(File.Exists(Path.Combine(panrServ.ImageDir, "86.jpg")));
+        }
+
+        // Job 2, ALL USERWITHIMAGE: it fetches from the cloud only the users whose photo is not yet in
+        // the image folder, and answers with their records.
+        [Fact]
+        public void All_users_with_image_fetches_only_the_missing_photos()
+        {
+            File.WriteAllBytes(Path.Combine(panrServ.ImageDir, "86.jpg"), new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 });
+            File.Delete(Path.Combine(panrServ.ImageDir, "87.jpg"));
+            string reply = panrServ.Ask(Logon + "<QUERY><ALL USERWITHIMAGE>|");
+            Assert.Matches(@"<ALL USERWITHIMAGE><[^<>]*><[^<>]*><><87><[^<>]*87\.jpg>\|<END ALL USERWITHIMAGE>\|<ACK>\|$", reply);
+            Assert.DoesNotContain("<86>", reply);
+            Assert.True(panrServ.CloudSaid("GET /api/v2/users?includeImages=True&limit=50&userIds=87&offset=0"));
+            Assert.True(File.Exists(Path.Combine(panrServ.ImageDir, "87.jpg")));
         }
 
         [Fact]

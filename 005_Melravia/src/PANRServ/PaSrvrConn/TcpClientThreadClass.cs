@@ -78,9 +78,11 @@ namespace PANRServ.PaSrvrConn {
 
         public void RunThread(string ipAddress, int port)
         {
-            // Without a Pure Access Url the websocket url is relative and the WebSocket
-            // constructor throws before StartGettingMessages' own try; only this thread ends.
-            try { StartGettingMessages( ipAddress, port); }
+            // Each StartGettingMessages is one session; it runs again until the user stops the
+            // websocket or the app closes. Without a Pure Access Url the websocket url is relative
+            // and the WebSocket constructor throws before StartGettingMessages' own try; only this
+            // thread ends.
+            try { do StartGettingMessages( ipAddress, port); while (_allowWebsocketToRun && !FrmMain._appClosing); }
             catch (Exception e)
             {
                 LogUtil.Error(e.Message, e);
@@ -310,13 +312,13 @@ namespace PANRServ.PaSrvrConn {
                         if (w != null)
                         {
                             // Codes 1001 and 1005 come from this side's own Close, so only
-                            // unexpected closes reconnect. The 30 s sleep blocks the websocket
-                            // event thread.
+                            // unexpected closes wait. The caller (RunThread) reconnects; a failed
+                            // Connect closes on this session's thread, so the 30 s sleep spaces
+                            // the attempts.
                             if (closeEventArgs.Code != 1001 && closeEventArgs.Code != 1005)//result of calling "w.Close()"
                             {
                                 FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 2, "Attempting to reconnect websocket every 30 seconds.");
                                 Thread.Sleep(30000);
-                                w.Connect();
                             }
                         }
                     };
@@ -397,20 +399,18 @@ namespace PANRServ.PaSrvrConn {
 
 
                     // Fetches the tenant only when the logged-in user changed. A reply of "-1" or
-                    // null keeps the old tenant id.
+                    // null keeps the old tenant id, and the next session asks again.
                     if (_userId != null && _userId_onLastLogin != _userId)
                     {
                         string getTenantRET = (string)FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.GetTenant);              // Try A Get Of The Tenant
                         if (getTenantRET != null && getTenantRET.Trim() != "-1")
                         {
                             _tenantId = getTenantRET;
+                            _userId_onLastLogin = FrmMain.StringToInt32TrimAtCharIfFound(_userId, ',').ToString();            // save userid:(-1.. without Characters at End)
                         }
                         else
                         {
                             FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 2, "MAY-NEED-ATTENTION: GetTenant() Failed (for user=" + _userId + ")");
-                            // When the lookup fails, the user id up to its first comma is stored
-                            // so the same failing user is not retried every session.
-                            _userId_onLastLogin = FrmMain.StringToInt32TrimAtCharIfFound(_userId, ',').ToString();            // if GetTenant fails, just save userid:(-1.. without Characters at End)
                         }
                     }
 

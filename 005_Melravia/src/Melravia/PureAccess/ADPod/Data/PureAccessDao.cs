@@ -105,7 +105,7 @@ namespace Melravia.PureAccess.ADPod.Data
             }
             // A null or empty list adds no userIds filter, so the whole tenant is paged.
             if (userIds != null && userIds.Count > 0)
-                request.AddParameter("userIds", userIds);
+                request.AddParameter("userIds", string.Join(",", userIds));
             request.AddParameter("offset", offset);
             return request;
         }
@@ -181,8 +181,8 @@ namespace Melravia.PureAccess.ADPod.Data
         //--------------------------------------------------------------
         public IRestResponse GetUsersAndImages(long tenantId, int offset, List<long> userIds)
         {
-            // Uses the 50-item page size because images are included.
-            RestRequest request = GenerateGetUsersRequest(offset, true);
+            // Uses the 50-item page size because images are included; only userIds are asked for.
+            RestRequest request = GenerateGetUsersRequest(offset, true, userIds);
             IRestResponse response = restClient.Execute(request);
 
             if (FrmMain._checkBoxShowReqBaseURL)
