@@ -15,7 +15,7 @@ namespace Tests.MXPBridge
     {
         // Three free ports in a row: the bridge listens on P (plug-in), talks back on P+1 and serves
         // its service channel on P+2.
-        static int FreePortBase()
+        internal static int FreePortBase()
         {
             for (int p = 41000 + new Random().Next(15000); ; p += 3)
             {
@@ -30,7 +30,7 @@ namespace Tests.MXPBridge
             }
         }
 
-        static void IniLine(StringWriter w, string name, string type, string value, string init)
+        internal static void IniLine(StringWriter w, string name, string type, string value, string init)
         {
             w.WriteLine(name + " :TYPE: " + type);
             w.WriteLine(name + " :VALU: " + value);

@@ -871,6 +871,9 @@ namespace MXPBridge
 
       AddVarStringIfNotThere(_DEVMAPCOL1_vname, _devMapCol1, _DEVMAPCOL1);
       AddVarStringIfNotThere(_DEVMAPCOL2_vname, _devMapCol2, _DEVMAPCOL2);
+      AddVarStringIfNotThere(_DEVMAPCOLGUID_vname, _devMapColGuid, _DEVMAPCOLGUID);
+      AddVarStringIfNotThere(_DEVMAPCOLDBMSEC_vname, _devMapColDBMSec, _DEVMAPCOLDBMSEC);
+      AddVarStringIfNotThere(_DEVMAPCOLDBEVNT_vname, _devMapColDBEvent, _DEVMAPCOLDBEVNT);
     }
 
     #endregion

@@ -186,7 +186,8 @@ namespace MXPBridge
                      alarm.EventHeader.Type,
                      alarm.EventHeader.Priority,
                      alarm.State,
-                     ruleName });
+                     ruleName,
+                     alarm.EventHeader.ID.ToString() });
 
                   dataGridViewAlarm.Rows.Add(row);
 

@@ -2792,7 +2792,7 @@ namespace MXPBridge
             // 
             // dataGridViewUsers
             // 
-            this.dataGridViewUsers.AllowUserToAddRows = true;
+            this.dataGridViewUsers.AllowUserToAddRows = false;
             this.dataGridViewUsers.Location = new System.Drawing.Point(6, 6);
             this.dataGridViewUsers.Name = "dataGridViewUsers";
             this.dataGridViewUsers.Size = new System.Drawing.Size(446, 240);

@@ -33,7 +33,7 @@ namespace MXPBridge
             ShowInTaskbar = false;
             ClientSize = new Size(900, 290);
 
-            labelCamera = new Label { Location = new Point(12, 9), Size = new Size(876, 18), Text = mxpbListGrid._thisSchedulerCamerName1 + " / " + mxpbListGrid._thisSchedulerCamerName2 };
+            labelCamera = new Label { Location = new Point(12, 9), Size = new Size(876, 18) };
 
             dataGridViewSched = new DataGridView
             {
@@ -55,17 +55,22 @@ namespace MXPBridge
                 col.ToolTipText = (slot / 2).ToString("00") + ":" + ((slot % 2) * 30).ToString("00");
                 dataGridViewSched.Columns.Add(col);
             }
-            string[] days = mxpbListGrid._thisSchedulerSchedule.Split('~');
-            for (int d = 0; d < _DAYS; d++)
+            // The grid sets the row's names and schedule after making the dialog: read them when it is shown.
+            Load += (s, e) =>
             {
-                string day = d < days.Length ? days[d] : "";
-                int r = dataGridViewSched.Rows.Add();
-                dataGridViewSched.Rows[r].HeaderCell.Value = ((DayOfWeek)d).ToString();
-                for (int slot = 0; slot < _SLOTS; slot++)
+                labelCamera.Text = mxpbListGrid._thisSchedulerCamerName1 + " / " + mxpbListGrid._thisSchedulerCamerName2;
+                string[] days = mxpbListGrid._thisSchedulerSchedule.Split('~');
+                for (int d = 0; d < _DAYS; d++)
                 {
-                    dataGridViewSched.Rows[r].Cells[slot].Value = slot < day.Length && char.ToUpper(day[slot]) == 'Y';
+                    string day = d < days.Length ? days[d] : "";
+                    int r = dataGridViewSched.Rows.Add();
+                    dataGridViewSched.Rows[r].HeaderCell.Value = ((DayOfWeek)d).ToString();
+                    for (int slot = 0; slot < _SLOTS; slot++)
+                    {
+                        dataGridViewSched.Rows[r].Cells[slot].Value = slot < day.Length && char.ToUpper(day[slot]) == 'Y';
+                    }
                 }
-            }
+            };
 
             buttonSchedSaveAndExit = new Button { Text = "Save and Exit", Size = new Size(100, 25), Location = new Point(682, 255), Anchor = AnchorStyles.Bottom | AnchorStyles.Right };
             buttonSchedSaveAndExit.Click += buttonSchedSaveAndExit_Click;

@@ -180,7 +180,7 @@ namespace SharedFiles
             // The file name is resolved against WorkingDirectory, so a relative name opens from
             // path.
             notepadProcess.StartInfo.Arguments = fileName;
-            notepadProcess.StartInfo.WorkingDirectory = path;
+            notepadProcess.StartInfo.WorkingDirectory = path.TrimEnd('\\');
             notepadProcess.Start();
         }
         /// <summary>
