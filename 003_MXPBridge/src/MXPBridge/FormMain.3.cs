@@ -234,6 +234,10 @@ namespace MXPBridge
             else
             {
               _xRelay.UpdateStatLine(1, @"Milestone login SUCCESSFUL");
+              if (iniFileMX._appMode == 1 && iniFileMX._analyMode != iniFileMX._ANALYMODE_PORT)
+              {
+                msgCommunication._this = new msgCommunication(chkBxDebug_Checked, true);
+              }
             }
           }
         }

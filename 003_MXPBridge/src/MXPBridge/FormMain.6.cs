@@ -863,8 +863,10 @@ namespace MXPBridge
                 }
 
             }
-            // Runs once after all cameras are processed, then the progress bar is reset to 0.
+            // Runs once after all cameras are processed, then the progress bar is reset to 0. New
+            // rows get their On state from their schedule, as rows read from the ini do.
             _mxpbListGridDevMap.greyNonEditColumns();
+            _mxpbListGridDevMap.updateActiveSchedule(-1);
             progressBarRefreshMCams.Value = 0;
         }
     }

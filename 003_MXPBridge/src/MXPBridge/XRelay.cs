@@ -415,7 +415,8 @@ namespace MXPBridge
                     else if (!_IPv6MainStarted_ParserFunc)
                     {
                         // The static flag makes sure the TCP listener is started only once per
-                        // process. Later passes through the loop only sleep for 200 ms.
+                        // Start; it is cleared when the listener stops. Until then later passes
+                        // through the loop only sleep for 200 ms.
                         _IPv6MainStarted_ParserFunc = true;
                         localSrvTCP = new localSrvrTCP(_form1, this);
 

@@ -329,6 +329,7 @@ using MXSHARE;
 				FormMain._this.groupBoxPhHome_Text(groupBoxPhHome);
 				iniFileMX._phHomeReadingLoop = false;
 				_listener.Stop();
+				XRelay._IPv6MainStarted_ParserFunc = false;
 				listenerEndPoint = null;
 			}
 		}
@@ -1640,6 +1641,7 @@ using MXSHARE;
                                             int evntNameIdx = -1;
                                             if (iniFileMX.is_APPMODE_BOSCH2MILE) {
                                                 itemName = _BoschItemName = "";
+                                                FormMain._itemIfItemNotFound2 = null;
                                                 msgText = "";
                                                 _BoschFullCommand = clientMessage;
                                                 string[] boschParts = clientMessage.Split(' ');

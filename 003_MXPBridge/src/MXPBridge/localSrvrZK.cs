@@ -83,6 +83,9 @@ namespace MXPBridge
                     StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.GetEncoding("utf-8"));
 
                     loginResult = reader.ReadToEnd();
+
+                    reader.Close();
+                    response.Close();
                 }
             }
             catch (Exception ex)
