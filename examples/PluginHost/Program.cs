@@ -3,7 +3,7 @@
 // It loads the plug-in definition, shows the property definitions and icons, validates and sets the
 // properties given, takes the plug-in's configuration, connects and prints what the plug-in fires.
 // Each line typed on standard input, "<instance id>;<command type id>", is executed as a command;
-// end of input disconnects.
+// "disconnect" and "connect" disconnect and set the properties and connect again; end of input disconnects.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,6 +52,8 @@ static class Program
             string line;
             while ((line = Console.ReadLine()) != null)
             {
+                if (line == "disconnect") system.ConnectionManager.Disconnect();
+                if (line == "connect") { system.SetProperties(properties); system.ConnectionManager.Connect(); }
                 string[] command = line.Split(';');
                 if (command.Length == 2)
                     Console.WriteLine("command " + line + ": " + system.CommandManager.ExecuteCommand(command[0], command[1]));

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using MXPBridge;
@@ -15,7 +16,7 @@ namespace Tests.MXPBridge
     {
         // Three free ports in a row: the bridge listens on P (plug-in), talks back on P+1 and serves
         // its service channel on P+2.
-        static int FreePortBase()
+        internal static int FreePortBase()
         {
             for (int p = 41000 + new Random().Next(15000); ; p += 3)
             {
@@ -30,11 +31,28 @@ namespace Tests.MXPBridge
             }
         }
 
-        static void IniLine(StringWriter w, string name, string type, string value, string init)
+        internal static void IniLine(StringWriter w, string name, string type, string value, string init)
         {
             w.WriteLine(name + " :TYPE: " + type);
             w.WriteLine(name + " :VALU: " + value);
             w.WriteLine(name + " :INIT: " + init);
+        }
+
+        // What a new process has, when an earlier test's window has closed in this one.
+        internal static void AsInANewProcess()
+        {
+            Program._ApplicationClosing = false;
+            XRelay._IPv6MainStarted_ParserFunc = false;
+            typeof(FormMain).GetField("_apReady", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            typeof(FormMain).GetField("_keepInForm", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, true);
+        }
+
+        // Lets the service channel's host thread close its host, as the window leaves it running.
+        internal static void StopServiceChannel()
+        {
+            var hostThread = (Thread)typeof(WCFServer.mxWcfSrvrHost).GetField("_listening_thread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            WCFServer.mxWcfSrvrHost._wcfServiceState = WCFServer.mxWcfSrvrHost._wcfServiceIsOff;
+            hostThread?.Join(10000);
         }
 
         // Behind the licence check: the test sets what a valid key sets, then starts the window the
@@ -48,6 +66,7 @@ namespace Tests.MXPBridge
             int port = FreePortBase();
             var ini = new StringWriter();
             IniLine(ini, "appMode", "LONG", "2", "2");
+            IniLine(ini, "autoStart", "BOOL", "True", "True");
             IniLine(ini, "localPort", "LONG", port.ToString(), "85");
             IniLine(ini, "acListenPort", "LONG", (port + 3).ToString(), "1225");
             IniLine(ini, "remoteHost", "STRING", "127.0.0.1", "127.0.0.1");
@@ -64,6 +83,7 @@ namespace Tests.MXPBridge
             Program._licenseKeyGenerated = 0;
             Program._appExitEarly = false;
             Program._devicesAllowed = 10;
+            AsInANewProcess();
             Program._initialLogMessage = "Maximum Device Mappings: 10" + Environment.NewLine;
 
             List<string> tabs = null;
@@ -102,6 +122,7 @@ namespace Tests.MXPBridge
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             Assert.True(ui.Join(TimeSpan.FromSeconds(90)), "the window did not close");
+            StopServiceChannel();
             Assert.Null(failure);
 
             Assert.Equal(new[] { "tabPage1", "tabPageACM", "tabPageAbout" }, tabs);

@@ -109,13 +109,15 @@ namespace DRAVAVEX.Plugin
             if (_listenerOn != _TRUE && _tcpParameters == null)
             {
                 LogFile.ACUtil_Log(3, "MXPBTcpClient", "MyCliConnect(): ATTEMPTING startTcpListener(" + hostName + ", " + portPlus1.ToString() + ", _system)");
+                // Set before the listener thread starts, which runs only while it is set.
+                _listenerOn = _TRUE;
                 if (startTcpListener(hostName, portPlus1, _system))
                 {
-                    _listenerOn = _TRUE;
                     LogFile.ACUtil_Log(3, "MXPBTcpClient", "*** MXPB-Plugin_IS-LISTENING ***(" + hostName + ", " + portPlus1.ToString() + ", _system)");
                 }
                 else
                 {
+                    _listenerOn = _FALSE;
                     LogFile.ACUtil_Log(3, "MXPBTcpClient", "*** MXPB-Plugin_IS-NOT-LISTENING ***(" + hostName + ", " + portPlus1.ToString() + ", _system)");
                 }
                 Thread.Sleep(300);
@@ -452,6 +454,8 @@ namespace DRAVAVEX.Plugin
                     LogFile.ACUtil_Err("MXPBTcpListener", "(_myTcpListener == null), can not call '_myTcpListener.listenerMain();'");
                 else                    
                     _myTcpListener.listenerMain();
+                _myTcpListener = null;
+                _tcpParameters = null;
             }
         }
     }

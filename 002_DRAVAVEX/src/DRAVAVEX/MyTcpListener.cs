@@ -183,6 +183,10 @@ namespace DRAVAVEX {
                 if (_client != null) {
                     _client.Close();
                 }
+
+                if (_listener != null) {
+                    _listener.Stop();
+                }
             }
 
         }

@@ -97,7 +97,6 @@ namespace DRAVAVEX.Plugin
 
         IWcfServer wcfServer;
         wcfServer = cf.CreateChannel();
-        cfNamedPipe.CreateChannel();
         Bitmap theBm;
         if (fileAndPath != null && fileAndPath.Length > 0)
         {

@@ -492,6 +492,10 @@ namespace MXPBridge
                     this._xRelay.UpdateStatus(2, "3. ACSendCommand Exception(" + e.Message + ")" + Environment.NewLine);
                     return false;
                 }
+                if (disconnectWhenDone)
+                {
+                    this._tcpMelraviaCli.Disconnect();
+                }
                 _xRelay.UpdateStatus(5, "3. ACSendCommand(" + cmd + ")" + Environment.NewLine);
                 return true;
             }

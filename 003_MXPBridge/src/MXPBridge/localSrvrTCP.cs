@@ -1109,7 +1109,7 @@ using MXSHARE;
                         if (imagePath.Length > 0 && !imagePath.Substring(imagePath.Length - 1).Equals("\\")) {
                             imagePath += "\\";
                         }
-                        string picPath = imagePath + user.picFile;
+                        string picPath = (imagePath + user.picFile).Replace('\\', Path.DirectorySeparatorChar);
                         if (user.picFile.Length < 1) {
                             picPath = "null";
                         }
@@ -1150,7 +1150,7 @@ using MXSHARE;
                 if (imagePath.Length > 0 && !imagePath.Substring(imagePath.Length - 1).Equals("\\")) {
                     imagePath += "\\";
                 }
-                string picPath = imagePath + user.picFile;
+                string picPath = (imagePath + user.picFile).Replace('\\', Path.DirectorySeparatorChar);
                 if (user.picFile.Length < 1) {
                     picPath = "null";
                 }

@@ -151,7 +151,7 @@ namespace DRAVAVEX.Managers
         {
             LogFile.ACUtil_Log(1, "MXPBridgeConnectionManager", "Main-ACM Connect()(line1);");
             // Only one connection thread is started per MyTcpClient. While the thread reference is
-            // set, later calls return at once, even if the thread has already exited.
+            // set, later calls return at once; Disconnect clears it.
             if (MyTcpClient._connectionThreadNew != null)
             {
                 LogFile.ACUtil_Log(3,"MXPBridgeConnectionManager","Main-ACM Connect() ALREADY-HAVE[Thread(ConnectionThreadFunction)]..."); 
@@ -195,7 +195,9 @@ namespace DRAVAVEX.Managers
                                "Main-ACM Disconnect Starting...");
             LogFile.ACUtil_Log(3,"MXPBridgeConnectionManager",
                                "*******************************");
+            ChangeState(ConnectionState.Disconnecting);
             ChangeState(ConnectionState.Disconnected);
+            _system.StateManager.SetServerOffline(_system.ConfigurationManager.ServerItem);
             _system.EventManager.Stop();
             _system.CredentialHolderManager.Stop();
             if (disconnectMyTcpClient)
@@ -204,6 +206,8 @@ namespace DRAVAVEX.Managers
             }
 
             _stayInConnectionThreadFunction = false;
+            if (MyTcpClient._connectionThreadNew != null && MyTcpClient._connectionThreadNew != Thread.CurrentThread) MyTcpClient._connectionThreadNew.Join(2000);
+            MyTcpClient._connectionThreadNew = null;
         }
 
         private void ConnectionThreadFunction()
@@ -441,6 +445,7 @@ namespace DRAVAVEX.Managers
             MyTcpClient.Disconnect( true );
             // The listener marker is reset after the socket is closed.
             MyTcpClient._listenerOn = 0;
+            if (MyTcpClient._listenerThread != null) MyTcpClient._listenerThread.Join(2000);
         }
     }
 }
