@@ -1110,7 +1110,7 @@ using MXSHARE;
                         if (imagePath.Length > 0 && !imagePath.Substring(imagePath.Length - 1).Equals("\\")) {
                             imagePath += "\\";
                         }
-                        string picPath = imagePath + user.picFile;
+                        string picPath = (imagePath + user.picFile).Replace('\\', Path.DirectorySeparatorChar);
                         if (user.picFile.Length < 1) {
                             picPath = "null";
                         }
@@ -1151,7 +1151,7 @@ using MXSHARE;
                 if (imagePath.Length > 0 && !imagePath.Substring(imagePath.Length - 1).Equals("\\")) {
                     imagePath += "\\";
                 }
-                string picPath = imagePath + user.picFile;
+                string picPath = (imagePath + user.picFile).Replace('\\', Path.DirectorySeparatorChar);
                 if (user.picFile.Length < 1) {
                     picPath = "null";
                 }
