@@ -10,27 +10,16 @@ using System.Threading;
 using System.Windows.Forms;
 using MXPBridge;
 using Xunit;
+using static Tests.MXPBridge.BridgeWindow;
 
 namespace Tests.MXPBridge
 {
-    // Modes 1 (Analytics to Milestone) and 3 (Bosch) behind the licence check, against the VMS
-    // stand-in's site beside the test assembly (server 127.0.0.1:8081, admin/admin, camera
-    // "Front Door Camera 1" with the presets Home and Door). Each test starts the window the way
-    // Program.Main does after a valid key (as FormMainWindowTests does) from an ini of its own.
+    // Modes 1 (Analytics to Milestone) and 3 (Bosch) behind the licence check (BridgeWindow), against
+    // the VMS stand-in's site (camera "Front Door Camera 1" with the presets Home and Door).
     public class BridgeModeJobsTests
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
         const string Camera = "Front Door Camera 1";
         const string CameraGuid = "c47a39c4-54da-4311-8ebe-7937c1eab7d1";
-
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
 
         static string MessagesLog { get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VideoOS.Platform.Messages.log"); } }
 
@@ -47,13 +36,6 @@ namespace Tests.MXPBridge
             }
         }
 
-        static bool WaitFor(Func<bool> done, int seconds)
-        {
-            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
-                if (done()) return true;
-            return done();
-        }
-
         static void SendLine(int port, string line)
         {
             using (var c = new TcpClient("127.0.0.1", port))
@@ -63,10 +45,6 @@ namespace Tests.MXPBridge
             }
         }
 
-        static T Ui<T>(FormMain f, Func<T> a) { return (T)f.Invoke(a); }
-
-        static string Log(FormMain f) { return Ui(f, () => f.textBoxLog.Text); }
-
         static int Count(string text, string part) { return text.Split(new[] { part }, StringSplitOptions.None).Length - 1; }
 
         static void Click(FormMain f, string button)
@@ -74,29 +52,6 @@ namespace Tests.MXPBridge
             var b = (Button)typeof(FormMain).GetField(button, Any).GetValue(f);
             Assert.True(WaitFor(() => Ui(f, () => b.Enabled), 15), button + " stays disabled");
             Ui(f, () => { b.PerformClick(); return 0; });
-        }
-
-        static Dictionary<string, string[]> Ini(int appMode, int localPort)
-        {
-            var ini = new Dictionary<string, string[]>
-            {
-                { "appMode", new[] { "LONG", appMode.ToString() } },
-                { "localPort", new[] { "LONG", localPort.ToString() } },
-                { "remoteHost", new[] { "STRING", "127.0.0.1" } },
-                { "remotePort", new[] { "LONG", "8081" } },
-                { "mUser", new[] { "STRING", "admin" } },
-                { "mPass", new[] { "STRING", "admin" } },
-                { "basicAuth", new[] { "BOOL", "True" } },
-                { "autoStart", new[] { "BOOL", "True" } },
-                { "autoDevMap", new[] { "BOOL", "True" } },
-                { "analyMode", new[] { "LONG", "0" } },
-            };
-            foreach (string b in new[] { "matrixAlarm", "matrixEvent", "userCtlAlarm", "userCtlEvent", "alwaysEvent" })
-                ini[b] = new[] { "BOOL", "False" };
-            foreach (string s in new[] { "alarmKeys", "alarmUsers", "alarmEmails", "alarmSends", "alarmSend1sts", "alarmSendNexts", "emailSrvr",
-                                         "devMapCol1", "devMapCol2", "devMapColGuid", "devMapColDBMSec", "devMapColDBEvent" })
-                ini[s] = new[] { "STRING", "" };
-            return ini;
         }
 
         // Device "101" mapped to the site's camera in the ini; Refresh Milestone Cameras (on at
@@ -110,74 +65,16 @@ namespace Tests.MXPBridge
             ini["devMapColDBEvent"] = new[] { "STRING", triggeringEventNumber };
         }
 
-        // The flags a new process starts with, which a window sets on loading and closing.
-        static void FreshProcessFlags()
-        {
-            Program._ApplicationClosing = false;
-            typeof(FormMain).GetField("_keepInForm", Any).SetValue(null, true);
-            typeof(FormMain).GetField("_apReady", Any).SetValue(null, false);
-        }
-
-        // Starts the window from the ini in a temporary folder, runs job on a worker thread once
-        // the local server waits for connections (or, without autoStart, once it is shown), then
-        // closes the window and waits for the bridge's server thread to end.
+        // Starts the window from the ini; with autoStart, job runs once the local server waits for
+        // connections.
         static void RunBridge(Dictionary<string, string[]> ini, Action<FormMain> job)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "mxpbridge-jobs-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            var w = new StringWriter();
-            foreach (var kv in ini)
+            Run(ini, f =>
             {
-                w.WriteLine(kv.Key + " :TYPE: " + kv.Value[0]);
-                w.WriteLine(kv.Key + " :VALU: " + kv.Value[1]);
-                w.WriteLine(kv.Key + " :INIT: " + kv.Value[1]);
-            }
-            File.WriteAllText(Path.Combine(dir, "im-acx.ini"), w.ToString());
-
-            // What a valid licence key line sets in Program.Main.
-            Program._thisBaseDir = dir;
-            Program._invalidLicenseKey = false;
-            Program._licenseKeyGenerated = 0;
-            Program._appExitEarly = false;
-            Program._devicesAllowed = 10;
-            Program._initialLogMessage = "Maximum Device Mappings: 10" + Environment.NewLine;
-            FreshProcessFlags();
-
-            FormMain formMain = null;
-            Exception failure = null;
-            var ui = new Thread(() =>
-            {
-                try
-                {
-                    formMain = new FormMain();
-                    Program.formMain = formMain;
-                    formMain.Text = "MELRAVIA IM-ACX";
-                    formMain.openIniFile(Program._inIniFileName, (iniFileMX._appMode == 5));
-                    Program.USE_MIP_LOGINDIALOG = iniFileMX._mUser.CompareTo("!") < 0;
-                    formMain.Shown += (s, e) => new Thread(() =>
-                    {
-                        try
-                        {
-                            if (iniFileMX._autoStart)
-                                Assert.True(WaitFor(() => Log(formMain).Contains("Waiting for connection from"), 30), "the local server did not start; log:\n" + Log(formMain));
-                            job(formMain);
-                        }
-                        catch (Exception ex) { failure = ex; }
-                        formMain.BeginInvoke((Action)(() => formMain.Close()));
-                    }) { IsBackground = true }.Start();
-                    Application.Run(formMain);
-                }
-                catch (Exception ex) { failure = failure ?? ex; }
+                if (iniFileMX._autoStart)
+                    Assert.True(WaitFor(() => Log(f).Contains("Waiting for connection from"), 30), "the local server did not start; log:\n" + Log(f));
+                job(f);
             });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
-            Assert.True(ui.Join(TimeSpan.FromSeconds(120)), "the window did not close");
-            var server = (Thread)typeof(XRelay).GetField("_thread", Any).GetValue(formMain._xRelay);
-            bool serverEnded = server == null || server.Join(TimeSpan.FromSeconds(20));
-            FreshProcessFlags();
-            try { Directory.Delete(dir, true); } catch (IOException) { }
-            if (failure != null) throw new Exception("job failed", failure);
-            Assert.True(serverEnded, "the server thread did not end");
         }
 
         // Job 1: rows added by Refresh Milestone Cameras (here at start, from the site) get their
@@ -185,7 +82,7 @@ namespace Tests.MXPBridge
         [Fact]
         public void ModeOneLineForARefreshedCameraReachesTheVmsRightAfterStart()
         {
-            int port = FreePort();
+            int port = FreePortBase();
             RunBridge(Ini(1, port), f =>
             {
                 long at = MessagesLength();
@@ -200,7 +97,7 @@ namespace Tests.MXPBridge
         [Fact]
         public void ModeOneStopThenStartListensAgain()
         {
-            int port = FreePort();
+            int port = FreePortBase();
             RunBridge(Ini(1, port), f =>
             {
                 Click(f, "buttonStop");
@@ -216,7 +113,7 @@ namespace Tests.MXPBridge
         [Fact]
         public void ModeThreePreposMovesOnlyAMappedCamera()
         {
-            int port = FreePort();
+            int port = FreePortBase();
             var ini = Ini(3, port);
             MapDevice101(ini, "0");
             RunBridge(ini, f =>
@@ -238,7 +135,7 @@ namespace Tests.MXPBridge
         [Fact]
         public void ModeOneZkPollingKeepsPolling()
         {
-            int zkPort = FreePort();
+            int zkPort = FreePortBase();
             int polls = 0;
             var zk = new HttpListener();
             zk.Prefixes.Add("http://127.0.0.1:" + zkPort + "/");
@@ -262,7 +159,7 @@ namespace Tests.MXPBridge
             zkThread.Start();
             try
             {
-                var ini = Ini(1, FreePort());
+                var ini = Ini(1, FreePortBase());
                 ini["autoStart"] = new[] { "BOOL", "False" };
                 ini["zkAddr"] = new[] { "STRING", "127.0.0.1:" + zkPort };
                 ini["zkPollFrq"] = new[] { "LONG", "200" };
@@ -286,7 +183,7 @@ namespace Tests.MXPBridge
         [Fact]
         public void ModeOneEventServerIndicationGoesOutAsTheBridgesAlarm()
         {
-            var ini = Ini(1, FreePort());
+            var ini = Ini(1, FreePortBase());
             ini["analyMode"] = new[] { "LONG", iniFileMX._ANALYMODE_EVNT.ToString() };
             MapDevice101(ini, "1");
             RunBridge(ini, f =>

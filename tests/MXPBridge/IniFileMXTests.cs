@@ -17,9 +17,7 @@ namespace Tests.MXPBridge
         {
             string dir = Path.Combine(Path.GetTempPath(), "mxpbridge-ini-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
-            var ini = new StringWriter();
-            FormMainWindowTests.IniLine(ini, "appMode", "LONG", "1", "1");
-            File.WriteAllText(Path.Combine(dir, "im-acx.ini"), ini.ToString());
+            File.WriteAllText(Path.Combine(dir, "im-acx.ini"), "appMode :TYPE: LONG\nappMode :VALU: 1\nappMode :INIT: 1\n");
             Program._thisBaseDir = dir;
 
             int[] found = null;

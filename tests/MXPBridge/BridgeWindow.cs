@@ -1,0 +1,152 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using MXPBridge;
+using Xunit;
+
+namespace Tests.MXPBridge
+{
+    // MXPBridge's window behind its licence check: sets what a valid key sets, then starts the window
+    // the way Program.Main goes on after it (new FormMain, its title, openIniFile, Application.Run),
+    // from an ini in a temporary folder that is also the working folder.
+    static class BridgeWindow
+    {
+        internal const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+
+        // Three free ports in a row: the bridge listens on P (plug-in), talks back on P+1 and serves
+        // its service channel on P+2.
+        internal static int FreePortBase()
+        {
+            for (int p = 41000 + new Random().Next(15000); ; p += 3)
+            {
+                var listeners = new List<TcpListener>();
+                try
+                {
+                    for (int i = 0; i < 3; i++) { var l = new TcpListener(IPAddress.Loopback, p + i); l.Start(); listeners.Add(l); }
+                    return p;
+                }
+                catch (SocketException) { }
+                finally { listeners.ForEach(l => l.Stop()); }
+            }
+        }
+
+        // An ini of the given mode and local port, pointed at the VMS stand-in's site beside the test
+        // assembly (server 127.0.0.1:8081, admin/admin), started at once.
+        internal static Dictionary<string, string[]> Ini(int appMode, int localPort)
+        {
+            var ini = new Dictionary<string, string[]>
+            {
+                { "appMode", new[] { "LONG", appMode.ToString() } },
+                { "localPort", new[] { "LONG", localPort.ToString() } },
+                { "remoteHost", new[] { "STRING", "127.0.0.1" } },
+                { "remotePort", new[] { "LONG", "8081" } },
+                { "mUser", new[] { "STRING", "admin" } },
+                { "mPass", new[] { "STRING", "admin" } },
+                { "basicAuth", new[] { "BOOL", "True" } },
+                { "autoStart", new[] { "BOOL", "True" } },
+                { "autoDevMap", new[] { "BOOL", "True" } },
+                { "analyMode", new[] { "LONG", "0" } },
+            };
+            foreach (string b in new[] { "matrixAlarm", "matrixEvent", "userCtlAlarm", "userCtlEvent", "alwaysEvent" })
+                ini[b] = new[] { "BOOL", "False" };
+            foreach (string s in new[] { "alarmKeys", "alarmUsers", "alarmEmails", "alarmSends", "alarmSend1sts", "alarmSendNexts", "emailSrvr",
+                                         "devMapCol1", "devMapCol2", "devMapColGuid", "devMapColDBMSec", "devMapColDBEvent" })
+                ini[s] = new[] { "STRING", "" };
+            return ini;
+        }
+
+        internal static bool WaitFor(Func<bool> done, int seconds)
+        {
+            for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
+                if (done()) return true;
+            return done();
+        }
+
+        internal static T Ui<T>(FormMain f, Func<T> a) { return (T)f.Invoke(a); }
+
+        internal static string Log(FormMain f) { return Ui(f, () => f.textBoxLog.Text); }
+
+        // The flags a new process starts with, which a window sets on loading and closing.
+        static void AsInANewProcess()
+        {
+            Program._ApplicationClosing = false;
+            XRelay._IPv6MainStarted_ParserFunc = false;
+            typeof(FormMain).GetField("_keepInForm", Any).SetValue(null, true);
+            typeof(FormMain).GetField("_apReady", Any).SetValue(null, false);
+        }
+
+        // Starts the window (with /A, alarmReminders, in a folder holding the MXPBUsers.xml shipped
+        // beside MXPBridge.exe), runs job on a worker thread once it is shown, then closes the window,
+        // waits for the bridge's server thread and service channel to end, and returns the folder.
+        internal static string Run(Dictionary<string, string[]> ini, Action<FormMain> job, bool alarmReminders = false)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "mxpbridge-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var w = new StringWriter();
+            foreach (var kv in ini)
+            {
+                w.WriteLine(kv.Key + " :TYPE: " + kv.Value[0]);
+                w.WriteLine(kv.Key + " :VALU: " + kv.Value[1]);
+                w.WriteLine(kv.Key + " :INIT: " + kv.Value[1]);
+            }
+            File.WriteAllText(Path.Combine(dir, "im-acx.ini"), w.ToString());
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MXPBUsers.xml"), Path.Combine(dir, "MXPBUsers.xml"));
+
+            // What a valid licence key line sets in Program.Main.
+            Program._thisBaseDir = dir;
+            Program._invalidLicenseKey = false;
+            Program._licenseKeyGenerated = 0;
+            Program._appExitEarly = false;
+            Program._devicesAllowed = 10;
+            Program._initialLogMessage = "Maximum Device Mappings: 10" + Environment.NewLine;
+            AsInANewProcess();
+            int appMode = iniFileMX._appMode;
+            if (alarmReminders) iniFileMX._appMode = 5;                                // what /A sets
+            string cwd = Directory.GetCurrentDirectory();
+            Directory.SetCurrentDirectory(dir);
+
+            FormMain formMain = null;
+            Exception failure = null;
+            var ui = new Thread(() =>
+            {
+                try
+                {
+                    formMain = new FormMain();
+                    Program.formMain = formMain;
+                    formMain.Text = "MELRAVIA IM-ACX";
+                    formMain.openIniFile(Program._inIniFileName, (iniFileMX._appMode == 5));
+                    Program.USE_MIP_LOGINDIALOG = iniFileMX._mUser.CompareTo("!") < 0;
+                    formMain.Shown += (s, e) => new Thread(() =>
+                    {
+                        try { job(formMain); }
+                        catch (Exception ex) { failure = ex; }
+                        formMain.BeginInvoke((Action)(() => formMain.Close()));
+                    }) { IsBackground = true }.Start();
+                    Application.Run(formMain);
+                }
+                catch (Exception ex) { failure = failure ?? ex; }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.Start();
+            bool closed = ui.Join(TimeSpan.FromSeconds(120));
+            Directory.SetCurrentDirectory(cwd);
+            iniFileMX._appMode = appMode;
+            var server = formMain == null ? null : (Thread)typeof(XRelay).GetField("_thread", Any).GetValue(formMain._xRelay);
+            bool serverEnded = server == null || server.Join(TimeSpan.FromSeconds(20));
+            // Lets the service channel's host thread close its host, as the window leaves it running.
+            var hostThread = (Thread)typeof(WCFServer.mxWcfSrvrHost).GetField("_listening_thread", Any).GetValue(null);
+            WCFServer.mxWcfSrvrHost._wcfServiceState = WCFServer.mxWcfSrvrHost._wcfServiceIsOff;
+            hostThread?.Join(10000);
+            AsInANewProcess();
+            Assert.True(closed, "the window did not close (an error box?)");
+            if (failure != null) throw new Exception("job failed", failure);
+            Assert.True(serverEnded, "the server thread did not end");
+            return dir;
+        }
+    }
+}
