@@ -124,6 +124,11 @@ using MXSHARE;
 			Socket connectSocket;
 			if (!FOR_MXLIB.isACM(20100) && FOR_MXLIB.isDMP2MILST() && !_threadStarted_ParserFunc) {
 				_threadStarted_ParserFunc = true;
+				new scToDmp(_form1, _xRelay);
+				int numDoorsFound = 0;
+				_dmp.initPCLogAndDoorList(_xRelay, ref numDoorsFound, new dmpTools.dmpParameters { TXTBXLISTIPDSys = _xRelay.thread_getStr(STR_TXTBXLISTIPDSys), TXTBXLISTPORTDSys = _xRelay.thread_getInt(INT_TXTBXLISTPORTDSys),
+					TXTBXLISTAcctDSys = _xRelay.thread_getStr(STR_TXTBXLISTAcctDSys), TXTBXLISTIPBrdg = _xRelay.thread_getStr(STR_TXTBXLISTIPBrdg), TXTBXLISTPORTBrdg = _xRelay.thread_getStr(STR_TXTBXLISTPORTBrdg),
+					DMPCOMBOBX = _xRelay.thread_getStr(STR_DMPCOMBOBX), PCLOG_BCDEFGHN = _xRelay.thread_getStr(STR_PCLOG_BCDEFGHN), INT_STARTRETRYSRVCTIMER = INT_STARTRETRYSRVCTIMER });
 				connectSocket = scToDmp.ConnectSocket(_xRelay.thread_getStr(STR_TXTBXLISTIPDSys),_xRelay.thread_getInt(INT_TXTBXLISTPORTDSys));
 				_xRelay.UpdateStatus(4, "Processing socket on new thread" + System.Environment.NewLine);
 				Thread ptTemp = new Thread(new ParameterizedThreadStart(ParserFunction));
@@ -1421,7 +1426,7 @@ using MXSHARE;
                                     clientMessage = host.reader.ReadLine();
                                     _xRelay.UpdateStatus(0, "Host to Relay: " + clientMessage + System.Environment.NewLine);
                                     relayMessage = clientMessage;
-                                } else if (!FOR_MXLIB.isDMP()) {
+                                } else if (!FOR_MXLIB.isDMP() || _dmp.translateDMP2MILST(clientMessage, ref relayMessage) != clientMessage) {
                                     _xRelay.UpdateStatus(0, "via MIP: " + relayMessage + System.Environment.NewLine);
                                     string itemName = "";
                                     string eventText = "";
@@ -1440,7 +1445,11 @@ using MXSHARE;
                                     eventText = eventText.Replace("<", " ");
                                     eventText = eventText.Replace(">", "");
                                     if (_xRelay.thread_getInt(INT_REMOTEMETHOD) == 0) {
+                                        if (FormMain._itemIfItemNotFound2 == null) {
+                                            FormMain._itemIfItemNotFound2 = FormMain._itemIfItemNotFound;
+                                        }
                                         string mipStatus = _xRelay.thread_SendToEventSrvr(SEND_ALARM, itemName, "AlarmType", eventText, "AlarmName", DateTime.MinValue.AddSeconds(1));
+                                        FormMain._itemIfItemNotFound2 = null;
                                         if (mipStatus == null) {
                                             _xRelay.UpdateStatus(0, "Alarm: failed(null)" + System.Environment.NewLine);
                                         } else if (mipStatus.Length > 0) {
@@ -1844,7 +1853,9 @@ using MXSHARE;
                                 FOR_MXLIB._ernum = "35300";
                                 if (_xRelay.thread_getInt(INT_REMOTEMETHOD) == 3) {
                                     FOR_MXLIB._ernum = "35405";
-                                    clientMessage = clientMessage.Replace('\0', ' ');
+                                    host.writer.WriteLine(clientMessage);
+                                    host.writer.Flush();
+                                    clientMessage = host.reader.ReadLine().Replace('\0', ' ');
                                     if (!strIsEmpty(clientMessage, false) && !FOR_MXLIB.isDMP()) {
                                         FOR_MXLIB._ernum = "35410";
                                         writer.WriteLine(clientMessage);
