@@ -71,19 +71,18 @@ namespace Tests.MXPBridge
 
         internal static string Log(FormMain f) { return Ui(f, () => f.textBoxLog.Text); }
 
-        // The flags a new process starts with, which a window sets on loading and closing.
-        static void AsInANewProcess()
+        // What a new process has: the bridge runs one window a process and keeps its state in statics
+        // that a closed window leaves set (and a later ini seeds its missing keys from).
+        internal static void AsInANewProcess()
         {
+            foreach (Type t in new[] { typeof(FormMain), typeof(XRelay), typeof(iniFileMX), typeof(localSrvrTCP) })
+                t.TypeInitializer.Invoke(null, null);
             Program._ApplicationClosing = false;
-            XRelay._IPv6MainStarted_ParserFunc = false;
-            typeof(FormMain).GetField("_keepInForm", Any).SetValue(null, true);
-            typeof(FormMain).GetField("_apReady", Any).SetValue(null, false);
         }
 
-        // Starts the window (with /A, alarmReminders, in a folder holding the MXPBUsers.xml shipped
-        // beside MXPBridge.exe), runs job on a worker thread once it is shown, then closes the window,
-        // waits for the bridge's server thread and service channel to end, and returns the folder.
-        internal static string Run(Dictionary<string, string[]> ini, Action<FormMain> job, bool alarmReminders = false)
+        // Writes the ini into a new temporary folder, with the MXPBUsers.xml shipped beside
+        // MXPBridge.exe, and sets what a valid licence key line sets in Program.Main; returns the folder.
+        internal static string BehindTheLicence(Dictionary<string, string[]> ini)
         {
             string dir = Path.Combine(Path.GetTempPath(), "mxpbridge-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
@@ -96,16 +95,23 @@ namespace Tests.MXPBridge
             }
             File.WriteAllText(Path.Combine(dir, "im-acx.ini"), w.ToString());
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "MXPBUsers.xml"), Path.Combine(dir, "MXPBUsers.xml"));
-
-            // What a valid licence key line sets in Program.Main.
+            AsInANewProcess();
             Program._thisBaseDir = dir;
             Program._invalidLicenseKey = false;
             Program._licenseKeyGenerated = 0;
             Program._appExitEarly = false;
             Program._devicesAllowed = 10;
             Program._initialLogMessage = "Maximum Device Mappings: 10" + Environment.NewLine;
-            AsInANewProcess();
-            int appMode = iniFileMX._appMode;
+            return dir;
+        }
+
+        // Starts the window from the ini behind the licence (with /A, alarmReminders), runs job on a
+        // worker thread once it is shown, then closes the window, waits for the bridge's server thread
+        // and service channel to end (once stopped, where given, says the peers were let go), and
+        // returns the folder.
+        internal static string Run(Dictionary<string, string[]> ini, Action<FormMain> job, bool alarmReminders = false, Func<bool> stopped = null)
+        {
+            string dir = BehindTheLicence(ini);
             if (alarmReminders) iniFileMX._appMode = 5;                                // what /A sets
             string cwd = Directory.GetCurrentDirectory();
             Directory.SetCurrentDirectory(dir);
@@ -135,7 +141,7 @@ namespace Tests.MXPBridge
             ui.Start();
             bool closed = ui.Join(TimeSpan.FromSeconds(120));
             Directory.SetCurrentDirectory(cwd);
-            iniFileMX._appMode = appMode;
+            bool letGo = stopped == null || WaitFor(stopped, 15);
             var server = formMain == null ? null : (Thread)typeof(XRelay).GetField("_thread", Any).GetValue(formMain._xRelay);
             bool serverEnded = server == null || server.Join(TimeSpan.FromSeconds(20));
             // Lets the service channel's host thread close its host, as the window leaves it running.
@@ -145,6 +151,7 @@ namespace Tests.MXPBridge
             AsInANewProcess();
             Assert.True(closed, "the window did not close (an error box?)");
             if (failure != null) throw new Exception("job failed", failure);
+            Assert.True(letGo, "the bridge did not let go of its peers");
             Assert.True(serverEnded, "the server thread did not end");
             return dir;
         }

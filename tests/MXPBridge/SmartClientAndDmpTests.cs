@@ -4,112 +4,32 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using MXPBridge;
 using Xunit;
+using static Tests.MXPBridge.BridgeWindow;
 
 namespace Tests.MXPBridge
 {
     // The Smart-Client relay (mode 0) and the DMP panel paths (mode 1 with doorSys DMP), each run
-    // behind the licence check as FormMainWindowTests does, against fakes on free ports of
+    // behind the licence check (BridgeWindow), against fakes on free ports of
     // 127.0.0.1 written from what the bridge sends and expects.
     public class SmartClientAndDmpTests
     {
-        static int FreePort()
-        {
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return port;
-        }
-
-        // What a new process has: the bridge runs one window a process and keeps its state in
-        // statics that a closed window leaves set (and a later ini seeds its missing keys from).
-        static void FreshProcessState()
-        {
-            foreach (Type t in new[] { typeof(FormMain), typeof(XRelay), typeof(iniFileMX), typeof(localSrvrTCP) })
-                t.TypeInitializer.Invoke(null, null);
-            Program._ApplicationClosing = false;
-        }
-
-        static bool WaitFor(Func<bool> condition, int seconds)
-        {
-            for (DateTime end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))
-                if (condition()) return true;
-            return condition();
-        }
-
-        // Starts the bridge from an ini of the given settings ("name TYPE value") in a temporary
-        // folder as Program.Main does after a valid key, runs whileRunning(log reader) once the
-        // window is shown, closes it and waits for its threads; returns the status log.
+        // Starts the bridge from an ini of the given settings ("name TYPE value"), runs
+        // whileRunning(log reader) once the window is shown and returns the status log.
         static string RunBridge(Action<Func<string>> whileRunning, Func<bool> stopped, params string[] settings)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "mxpbridge-dmp-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
             var values = new Dictionary<string, string[]>();
             var defaults = new[] { "autoStart BOOL True", "localRcvWhen LONG 0", "remoteHost STRING 127.0.0.1" }
                 .Concat(new[] { "matrixAlarm", "matrixEvent", "userCtlAlarm", "userCtlEvent", "alwaysEvent" }.Select(b => b + " BOOL False"))
                 .Concat(new[] { "alarmKeys", "alarmUsers", "alarmEmails", "alarmSends", "alarmSend1sts", "alarmSendNexts", "emailSrvr" }.Select(k => k + " STRING "));
             foreach (string s in defaults.Concat(settings))
-                values[s.Split(' ')[0]] = s.Split(new[] { ' ' }, 3);
-            var ini = new StringBuilder();
-            foreach (string[] p in values.Values)
-                ini.AppendLine(p[0] + " :TYPE: " + p[1]).AppendLine(p[0] + " :VALU: " + p[2]).AppendLine(p[0] + " :INIT: " + p[2]);
-            File.WriteAllText(Path.Combine(dir, "im-acx.ini"), ini.ToString());
-            FreshProcessState();
-            Program._thisBaseDir = dir;
-            Program._invalidLicenseKey = false;
-            Program._licenseKeyGenerated = 0;
-            Program._appExitEarly = false;
-            Program._devicesAllowed = 10;
-            Program._initialLogMessage = "Maximum Device Mappings: 10" + Environment.NewLine;
-
-            FormMain formMain = null;
-            Exception failure = null;
-            var shown = new ManualResetEventSlim();
-            var ui = new Thread(() =>
-            {
-                try
-                {
-                    formMain = new FormMain();
-                    Program.formMain = formMain;
-                    formMain.Text = "MELRAVIA IM-ACX";
-                    formMain.openIniFile(Program._inIniFileName, false);
-                    Program.USE_MIP_LOGINDIALOG = iniFileMX._mUser.CompareTo("!") < 0;
-                    formMain.Shown += (s, e) => shown.Set();
-                    Application.Run(formMain);
-                }
-                catch (Exception ex) { failure = ex; shown.Set(); }
-            });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.Start();
+                values[s.Split(' ')[0]] = s.Split(new[] { ' ' }, 3).Skip(1).ToArray();
             string log = null;
-            try
-            {
-                Assert.True(shown.Wait(TimeSpan.FromSeconds(60)), "the window did not open");
-                Assert.Null(failure);
-                Func<string> readLog = () => (string)formMain.Invoke((Func<string>)(() => formMain.textBoxLog.Text));
-                whileRunning(readLog);
-                log = readLog();
-            }
-            finally
-            {
-                if (formMain != null && formMain.IsHandleCreated) formMain.Invoke((Action)(() => formMain.Close()));
-                bool closed = ui.Join(TimeSpan.FromSeconds(30));
-                bool letGo = WaitFor(stopped, 15);
-                // Before the statics are reset. A relay thread caught in a call to the window as
-                // it closed stays there (background, as in the program, whose process then ends).
-                ((Thread)typeof(XRelay).GetField("_thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(formMain._xRelay)).Join(TimeSpan.FromSeconds(5));
-                FreshProcessState();
-                try { Directory.Delete(dir, true); } catch (IOException) { }
-                Assert.True(closed, "the window did not close");
-                Assert.True(letGo, "the bridge did not let go of its peers");
-            }
-            Assert.Null(failure);
+            Run(values, f => { whileRunning(() => Log(f)); log = Log(f); }, stopped: stopped);
             return log;
         }
 
@@ -150,7 +70,7 @@ namespace Tests.MXPBridge
                     writer.WriteLine("<ACK>|" + received.Count + "|");
                 }
             });
-            int port = FreePort();
+            int port = FreePortBase();
             string[] lines = { "<12/13/2026><23:25:00><ALARM><Front Door Camera 1><Zone A>", "<12/13/2026><23:26:00><ALARM><Lobby Camera 2><Zone B>" };
             var replies = new List<string>();
             try
@@ -242,7 +162,7 @@ namespace Tests.MXPBridge
                         Assert.True(WaitFor(() => readLog().Split(new[] { "Client to Relay: " + unknown }, StringSplitOptions.None)[1].Contains(": ."), 10), readLog());
                     },
                     () => { windowClosed.Set(); return reportsEnd.IsSet; },
-                    "appMode LONG 1", "doorSys STRING DMP", "remoteMethod LONG 0", "localPort LONG " + FreePort(), "remotePort LONG " + PortOf(web),
+                    "appMode LONG 1", "doorSys STRING DMP", "remoteMethod LONG 0", "localPort LONG " + FreePortBase(), "remotePort LONG " + PortOf(web),
                     "lstn_IPdSys STRING 127.0.0.1", "lstn_PortDSys LONG " + PortOf(panel), "lstn_AcctDSys STRING 1234", "lstn_IPBrdg STRING 127.0.0.1");
             }
             finally { panel.Stop(); web.Stop(); }
@@ -263,8 +183,8 @@ namespace Tests.MXPBridge
             var failed = new System.Text.RegularExpressions.Regex(@"SocketException\(erCode:\d+\): [^\n]*no-such-panel\.invalid");
             RunBridge(readLog => Assert.True(WaitFor(() => failed.Matches(readLog()).Count == 2 && readLog().Contains("Server started."), 40), readLog()),
             () => true,
-            "appMode LONG 1", "doorSys STRING DMP", "localPort LONG " + FreePort(), "remoteHost STRING no-such-vms.invalid", "remotePort LONG " + FreePort(),
-            "lstn_IPdSys STRING no-such-panel.invalid", "lstn_PortDSys LONG " + FreePort(), "lstn_AcctDSys STRING 1234");
+            "appMode LONG 1", "doorSys STRING DMP", "localPort LONG " + FreePortBase(), "remoteHost STRING no-such-vms.invalid", "remotePort LONG " + FreePortBase(),
+            "lstn_IPdSys STRING no-such-panel.invalid", "lstn_PortDSys LONG " + FreePortBase(), "lstn_AcctDSys STRING 1234");
         }
     }
 }
