@@ -98,6 +98,42 @@ namespace Tests.MXPBridge
             Assert.Equal(new[] { "<ACK>|1|", "<ACK>|2|" }, replies);
         }
 
+        [Fact]
+        public void SmartClientDoorCommandsReachADmpPanelAsItsOwnCommands()
+        {
+            var received = new List<string>();
+            TcpListener panel = Fake((n, c) =>
+            {
+                var reader = new StreamReader(c.GetStream());
+                var writer = new StreamWriter(c.GetStream()) { AutoFlush = true };
+                for (string line; (line = reader.ReadLine()) != null; )
+                {
+                    lock (received) received.Add(line.TrimEnd());
+                    writer.Write(line.Contains("?WQD01") ? "*WQD01SFront Door" + (char)30 + "*WQD02SBack Door" + (char)30 : "+OK\r\n");
+                }
+            });
+            int port = FreePortBase();
+            string log;
+            try
+            {
+                log = RunBridge(readLog =>
+                {
+                    Assert.True(WaitFor(() => readLog().Contains("Waiting for connection from Smart-Client"), 30), readLog());
+                    foreach (var m in new[] { new { Text = "<LOGON><u><p>|<UNLOCK><Front Door>|", Sent = 4 }, new { Text = "<LOGON><u><p>|<ADMIT><Back Door>|<RESETNORMAL><Side Gate>|", Sent = 8 } })
+                    {
+                        using (var sender = new TcpClient("127.0.0.1", port))
+                            new StreamWriter(sender.GetStream()) { AutoFlush = true }.WriteLine(m.Text);
+                        Assert.True(WaitFor(() => { lock (received) return received.Count == m.Sent; }, 20), readLog());
+                    }
+                }, () => true, "appMode LONG 0", "doorSys STRING DMP", "mUser STRING 1234", "localPort LONG " + port, "remotePort LONG " + PortOf(panel));
+            }
+            finally { panel.Stop(); }
+
+            Assert.Equal(new[] { "@ 1234!V2", "@ 1234?WQD01", "@ 1234!QD01S", "@ 1234!V0", "@ 1234!V2", "@ 1234!QD02M", "@ 1234!QDxxO", "@ 1234!V0" }, received);
+            Assert.Contains("toA: @*****!QD01S", log);
+            Assert.DoesNotContain("@ 1234!QD", log);
+        }
+
         // The panel answers the bridge's set-up connection (login, PC-log set-up, output status
         // with its door names, disconnect) and sends its real-time reports, one by one as they
         // happen, on the next one, which it ends once the window has closed (the bridge's report

@@ -1855,9 +1855,32 @@ using MXSHARE;
                                 FOR_MXLIB._ernum = "35300";
                                 if (_xRelay.thread_getInt(INT_REMOTEMETHOD) == 3) {
                                     FOR_MXLIB._ernum = "35405";
-                                    host.writer.WriteLine(clientMessage);
-                                    host.writer.Flush();
-                                    clientMessage = host.reader.ReadLine().Replace('\0', ' ');
+                                    if (FOR_MXLIB.isDMP()) {
+                                        // A panel takes only its own commands: each command of the message is translated and sent, then its reply read.
+                                        string msgLogMessage = "";
+                                        char[] buffer = new char[500];
+                                        for (string dmpMsg = _dmp.clientMessageInit(clientMessage, '|', true); dmpMsg != null; dmpMsg = _dmp.clientMessageNext()) {
+                                            string dmpCmd = strIsEmpty(dmpMsg, false) ? null : _dmp.translateSrvMsg(dmpMsg, _xRelay.thread_getStr(STR_DMPCOMBOBX), _form1.txtBxRecipientUser_Text, ref msgLogMessage, ref userOrPassBlank, true);
+                                            if (dmpCmd == null) {
+                                                continue;
+                                            }
+                                            _xRelay.UpdateStatLine(0, thc.str() + _ToRecipient + ": " + msgLogMessage);
+                                            host.writer.WriteLine(dmpCmd);
+                                            host.writer.Flush();
+                                            for (int kk = 0; kk < 80 && host.tcpSocket.Available == 0; kk++) {
+                                                System.Threading.Thread.Sleep(10);
+                                            }
+                                            clientMessage = new string(buffer, 0, host.reader.Read(buffer, 0, buffer.Length)).Replace('\0', ' ');
+                                            if (_dmp._doWithReply == dmpTools._DWR_DOORAY_PROCESS_RESULTS) {
+                                                _dmp.fillDoorArray(clientMessage, ref _dmp._doorArray);
+                                                _dmp._doWithReply = dmpTools._DWR_DOORAY_READY;
+                                            }
+                                        }
+                                    } else {
+                                        host.writer.WriteLine(clientMessage);
+                                        host.writer.Flush();
+                                        clientMessage = host.reader.ReadLine().Replace('\0', ' ');
+                                    }
                                     if (!strIsEmpty(clientMessage, false) && !FOR_MXLIB.isDMP()) {
                                         FOR_MXLIB._ernum = "35410";
                                         writer.WriteLine(clientMessage);
