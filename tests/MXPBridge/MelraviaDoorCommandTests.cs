@@ -1,26 +1,26 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using MXPBridge;
 using MXPBridge.ACM;
 using Xunit;
+using static Tests.MXPBridge.BridgeWindow;
 
 namespace Tests.MXPBridge
 {
     public class MelraviaDoorCommandTests
     {
-        // The bridge's Melravia client against a listener in PANRServ's place that answers each
-        // message on its connection up to <ACK>|, as PANRServ's Basic Input does: a door command
-        // sent with disconnectWhenDone leaves no <ACK>| behind for the next door query.
-        [Fact]
-        public void DoorQueryAfterACommandGetsItsOwnReply()
+        // A listener in PANRServ's place that answers each message on its connection up to <ACK>|,
+        // as PANRServ's Basic Input does, and keeps each as "<connection> <message>".
+        static TcpListener FakePanrServ(List<string> received)
         {
             var panrServ = new TcpListener(IPAddress.Loopback, 0);
             panrServ.Start();
-            var received = new List<string>();
             new Thread(() =>
             {
                 try
@@ -52,6 +52,16 @@ namespace Tests.MXPBridge
                 }
                 catch (Exception) { }
             }) { IsBackground = true }.Start();
+            return panrServ;
+        }
+
+        // The bridge's Melravia client against it: a door command sent with disconnectWhenDone
+        // leaves no <ACK>| behind for the next door query.
+        [Fact]
+        public void DoorQueryAfterACommandGetsItsOwnReply()
+        {
+            var received = new List<string>();
+            TcpListener panrServ = FakePanrServ(received);
             Program._ApplicationClosing = false;   // a running bridge, also after an earlier test's window closed
             try
             {
@@ -60,6 +70,38 @@ namespace Tests.MXPBridge
                 doorSrc door = melravia.ACGetDoor("Garage", true);
                 Assert.Equal(new[] { "1 <LOGON><mx><mxpass>|<LOCKDOWN><Garage>|", "2 <LOGON><mx><mxpass>|<QUERY><DOORS><Garage>|" }, received);
                 Assert.Equal("Garage Area", door.doorName);
+            }
+            finally { panrServ.Stop(); }
+        }
+
+        // Behind the licence check (BridgeWindow), in mode 2: two door commands the plug-in writes
+        // at once on port P both go on to PANRServ, the second without waiting for more from the plug-in.
+        [Fact]
+        public void PluginCommandsWrittenTogetherBothReachPanrServ()
+        {
+            var received = new List<string>();
+            TcpListener panrServ = FakePanrServ(received);
+            int port = FreePortBase();
+            var ini = Ini(2, port);
+            ini["acListenPort"] = new[] { "LONG", FreePortBase().ToString() };
+            ini["remotePort"] = new[] { "LONG", ((IPEndPoint)panrServ.LocalEndpoint).Port.ToString() };
+            ini["mUser"] = new[] { "STRING", "mx" };
+            ini["mPass"] = new[] { "STRING", "mxpass" };
+            try
+            {
+                Run(ini, formMain =>
+                {
+                    var plugin = new TcpClient();
+                    for (var end = DateTime.Now.AddSeconds(30); !plugin.Connected; Thread.Sleep(200))
+                        try { plugin.Connect("127.0.0.1", port); } catch (SocketException) when (DateTime.Now < end) { }
+                    using (plugin)
+                    {
+                        byte[] both = Encoding.ASCII.GetBytes("<LOGON><u><p>|<LOCKDOWN><Garage>|\r\n<LOGON><u><p>|<UNLOCK><Main>|\r\n");
+                        plugin.GetStream().Write(both, 0, both.Length);
+                        Assert.True(WaitFor(() => { lock (received) return received.Count(l => l.Contains("<LOCKDOWN><Garage>|") || l.Contains("<UNLOCK><Main>|")) == 2; }, 15),
+                            "PANRServ's side got: " + string.Join(", ", received) + "; log:\n" + Log(formMain));
+                    }
+                });
             }
             finally { panrServ.Stop(); }
         }

@@ -186,5 +186,61 @@ namespace Tests.MXPBridge
             "appMode LONG 1", "doorSys STRING DMP", "localPort LONG " + FreePortBase(), "remoteHost STRING no-such-vms.invalid", "remotePort LONG " + FreePortBase(),
             "lstn_IPdSys STRING no-such-panel.invalid", "lstn_PortDSys LONG " + FreePortBase(), "lstn_AcctDSys STRING 1234");
         }
+
+        // Two lines in one write, read line by line ("Local reader" Read line): each goes on at once,
+        // in mode 0 to the recipient (both replies come back) and in mode 1 (DMP panel reports) to the VMS.
+        [Fact]
+        public void LinesWrittenTogetherAreEachHandledAtOnce()
+        {
+            var received = new List<string>();
+            TcpListener recipient = Fake((n, c) =>
+            {
+                var reader = new StreamReader(c.GetStream());
+                var writer = new StreamWriter(c.GetStream()) { AutoFlush = true };
+                for (string line; (line = reader.ReadLine()) != null; ) { lock (received) received.Add(line); writer.WriteLine("<ACK>|" + received.Count + "|"); }
+            });
+            int port = FreePortBase();
+            string[] lines = { "<12/13/2026><23:25:00><ALARM><Front Door Camera 1><Zone A>", "<12/13/2026><23:26:00><ALARM><Lobby Camera 2><Zone B>" };
+            var replies = new List<string>();
+            try
+            {
+                RunBridge(readLog =>
+                {
+                    Assert.True(WaitFor(() => readLog().Contains("Waiting for connection from Smart-Client"), 30), readLog());
+                    using (var sender = new TcpClient("127.0.0.1", port))
+                    {
+                        sender.ReceiveTimeout = 10000;
+                        byte[] both = Encoding.ASCII.GetBytes(lines[0] + "\r\n" + lines[1] + "\r\n");
+                        sender.GetStream().Write(both, 0, both.Length);
+                        var reader = new StreamReader(sender.GetStream());
+                        replies.Add(reader.ReadLine());
+                        replies.Add(reader.ReadLine());
+                    }
+                }, () => { try { var l = new TcpListener(IPAddress.Any, port); l.Start(); l.Stop(); return true; } catch (SocketException) { return false; } },
+                "appMode LONG 0", "doorSys STRING MELRAVIA", "localPort LONG " + port, "remotePort LONG " + PortOf(recipient));
+            }
+            finally { recipient.Stop(); }
+            Assert.Equal(lines, received);
+            Assert.Equal(new[] { "<ACK>|1|", "<ACK>|2|" }, replies);
+
+            string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
+            string[] reports = { @"@ 1234 \& 0Zj\t DON\vd1\u 5""JOHN SMITH""", @"@ 1234 \& 0Zj\t DDA\vd1\u 7""JANE DOE""" };
+            ManualResetEventSlim windowClosed = new ManualResetEventSlim(), reportsEnd = new ManualResetEventSlim();
+            TcpListener panel = FakePanel(new[] { "Door_01 Lobby" + tag }, new[] { string.Join("\r\n", reports) }, windowClosed, reportsEnd), web = FakeWebPort();
+            try
+            {
+                RunBridge(readLog =>
+                    {
+                        Assert.True(WaitFor(() => readLog().Contains("Client to Relay: " + reports[1]), 20), readLog());
+                        Assert.True(WaitFor(() => readLog().Split(new[] { "Client to Relay: " + reports[1] }, StringSplitOptions.None)[1].Contains(": ."), 10), readLog());
+                    },
+                    () => { windowClosed.Set(); return reportsEnd.IsSet; },
+                    "appMode LONG 1", "doorSys STRING DMP", "remoteMethod LONG 0", "localPort LONG " + FreePortBase(), "remotePort LONG " + PortOf(web),
+                    "lstn_IPdSys STRING 127.0.0.1", "lstn_PortDSys LONG " + PortOf(panel), "lstn_AcctDSys STRING 1234", "lstn_IPBrdg STRING 127.0.0.1");
+            }
+            finally { panel.Stop(); web.Stop(); }
+            string messagesLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VideoOS.Platform.Messages.log");
+            Assert.Equal(2, File.ReadAllLines(messagesLog).Count(l => l.Contains(tag) && l.Contains("Server.NewAlarmCommand")));
+        }
     }
 }

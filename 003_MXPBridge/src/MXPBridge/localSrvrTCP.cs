@@ -348,10 +348,17 @@ using MXSHARE;
 		private static TcpClient _AcmPluginClient88 = null;
 		private static NetworkStream _AcmPluginStream88 = null;
 		private static StreamReader _AcmPluginStreamReader88 = null;
+		private static bool _AcmPluginReaderHasRead88 = false;
 		private static StreamWriter _AcmPluginStreamWriter88 = null;
 
 		private static bool _doInitialGetDoors = false;
 		public static DateTime _whenToConnectToAcmListener89 = DateTime.Now;
+
+		// DataAvailable sees only the socket, not lines the reader already took in; a reader that has not
+		// read yet is not asked, as its Peek would wait for the socket.
+		private static bool lineOrDataAvailable(NetworkStream stream, StreamReader reader, bool readerHasRead) {
+			return stream.DataAvailable || (readerHasRead && reader.Peek() >= 0);
+		}
 
 		void _AcmPluginDisconnect88() {
 			//set them null to catch br exceptions
@@ -448,6 +455,7 @@ using MXSHARE;
 						_AcmPluginClient88 = listenForPlugin88.AcceptTcpClient();
 						_AcmPluginStream88 = _AcmPluginClient88.GetStream();
 						_AcmPluginStreamReader88 = new StreamReader(_AcmPluginStream88, EncodingUtil._reader_streamEncoding);
+						_AcmPluginReaderHasRead88 = false;
 						_AcmPluginStreamWriter88 = new StreamWriter(_AcmPluginStream88, EncodingUtil._writer_streamEncoding);
 						connectCountAcmShow = connectCountAcm = connectCountAcm + 1;
 						_xRelay.UpdateStatLine(3, "Socket(" + _AcmPluginClient88.Client.Handle.ToString() + "): Tcp"
@@ -535,7 +543,7 @@ using MXSHARE;
 							showConnectedMsg_plugin = false;
 						}
 
-						if (_AcmPluginStream88.DataAvailable) {
+						if (lineOrDataAvailable(_AcmPluginStream88, _AcmPluginStreamReader88, _AcmPluginReaderHasRead88)) {
 							shortWaitMsec = 1170;
 							while (_gettingUsersFromMelravia > DateTime.Now) {
 								System.Threading.Thread.Sleep(slp_300);
@@ -783,9 +791,10 @@ using MXSHARE;
 				_hrfpAt = "1000";
 				if (mode == 2) {
 					_hrfpAt = "1636";
-					if (_AcmPluginStream88.DataAvailable) {
+					if (lineOrDataAvailable(_AcmPluginStream88, _AcmPluginStreamReader88, _AcmPluginReaderHasRead88)) {
 						_hrfpAt = "1639";
 						serverMessage = _AcmPluginStreamReader88.ReadLine();
+						_AcmPluginReaderHasRead88 = true;
 						while (_gettingUsersFromMelravia > DateTime.Now) {
 							System.Threading.Thread.Sleep(slp_300);
 						}
@@ -1358,10 +1367,11 @@ using MXSHARE;
                         netStream = new NetworkStream(clientSocket);
                         reader = new StreamReader(netStream, EncodingUtil._reader_streamEncoding);
                         writer = new StreamWriter(netStream, EncodingUtil._writer_streamEncoding);
+                        bool readerHasRead = false;
                         while (_xRelay.serverIsLive() && !Program._ApplicationClosing) {
                             string clientMessage = null;
                             int readMethod = _xRelay.thread_getInt(INT_LOCALRCV_WHEN) + 1;
-                            while (!netStream.DataAvailable && !Program._ApplicationClosing) {
+                            while (!lineOrDataAvailable(netStream, reader, readerHasRead) && !Program._ApplicationClosing) {
                                 if (_nextTestDotTime < DateTime.Now) {
                                     _xRelay.UpdateStatus(3, ".");
                                     _nextTestDotTime = DateTime.Now.AddSeconds(5);
@@ -1370,6 +1380,7 @@ using MXSHARE;
                             }
                             if (readMethod == 1) {
                                 clientMessage = reader.ReadLine();
+                                readerHasRead = true;
                             } else if (readMethod == 2) {
                                 clientMessage = reader.ReadToEnd();
                                 int eolAt = clientMessage.IndexOf("\r");
@@ -1559,12 +1570,13 @@ using MXSHARE;
                             string boschCommand = "";
                             string boschCamera = "";
                             string boschTarget = "";
+                            bool readerHasRead = false;
                             while (_xRelay.serverIsLive() && (reader != null && socketIsConnected(clientSocket))) {
                                 if (DateTime.Now >= _msg20161221) {
                                     _xRelay.UpdateStatus(4, thc.str() + "Doing: while (_xRelay.serverIsLive() && (!FOR_MXLIB.isDMP() || listenReader != null))" + System.Environment.NewLine);
                                     _msg20161221 = DateTime.Now.AddMilliseconds(1000);
                                 }
-                                if (!netStream.DataAvailable) {
+                                if (!lineOrDataAvailable(netStream, reader, readerHasRead)) {
                                     System.Threading.Thread.Sleep(slp_400);
                                     continue;
                                 }
@@ -1574,6 +1586,7 @@ using MXSHARE;
                                 if (readMethod == 1) {
                                     FOR_MXLIB._ernum = "33101";
                                     rawMessage = reader.ReadLine();
+                                    readerHasRead = true;
                                     FOR_MXLIB._ernum = "33102";
                                 } else if (readMethod == 2) {
                                     FOR_MXLIB._ernum = "33103";
