@@ -60,6 +60,39 @@ namespace Tests.MXPBridge
             return ini;
         }
 
+        // A peer on a free port of 127.0.0.1: accepts connections on a background thread and hands each
+        // to serve(connection number from 0, client) on a thread of its own.
+        internal static TcpListener Fake(Action<int, TcpClient> serve)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    for (int n = 0; ; n++)
+                    {
+                        TcpClient c = listener.AcceptTcpClient();
+                        int k = n;
+                        new Thread(() => { try { using (c) serve(k, c); } catch (Exception) { } }) { IsBackground = true }.Start();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            return listener;
+        }
+
+        internal static int PortOf(TcpListener l) { return ((IPEndPoint)l.LocalEndpoint).Port; }
+
+        // The plug-in's connection to the bridge's port P, tried until the bridge listens (30 s).
+        internal static TcpClient Dial(int port)
+        {
+            var plugin = new TcpClient();
+            for (var end = DateTime.Now.AddSeconds(30); !plugin.Connected; Thread.Sleep(200))
+                try { plugin.Connect("127.0.0.1", port); } catch (SocketException) when (DateTime.Now < end) { }
+            return plugin;
+        }
+
         internal static bool WaitFor(Func<bool> done, int seconds)
         {
             for (var end = DateTime.Now.AddSeconds(seconds); DateTime.Now < end; Thread.Sleep(100))

@@ -58,10 +58,7 @@ namespace Tests.MXPBridge
             {
                 Run(ini, formMain =>
                 {
-                    var plugin = new TcpClient();
-                    for (var end = DateTime.Now.AddSeconds(30); !plugin.Connected; Thread.Sleep(200))
-                        try { plugin.Connect("127.0.0.1", port); } catch (SocketException) when (DateTime.Now < end) { }
-                    using (plugin)
+                    using (TcpClient plugin = Dial(port))
                     {
                         plugin.ReceiveTimeout = 20000;
                         var writer = new StreamWriter(plugin.GetStream(), Encoding.GetEncoding(1252)) { AutoFlush = true };

@@ -19,40 +19,18 @@ namespace Tests.MXPBridge
         // as PANRServ's Basic Input does, and keeps each as "<connection> <message>".
         static TcpListener FakePanrServ(List<string> received)
         {
-            var panrServ = new TcpListener(IPAddress.Loopback, 0);
-            panrServ.Start();
-            new Thread(() =>
+            return Fake((n, bridge) =>
             {
-                try
+                var reader = new StreamReader(bridge.GetStream());
+                var writer = new StreamWriter(bridge.GetStream()) { AutoFlush = true };
+                for (string line; (line = reader.ReadLine()) != null;)
                 {
-                    for (int connection = 1; ; connection++)
-                    {
-                        TcpClient bridge = panrServ.AcceptTcpClient();
-                        int c = connection;
-                        new Thread(() =>
-                        {
-                            using (bridge)
-                            {
-                                var reader = new StreamReader(bridge.GetStream());
-                                var writer = new StreamWriter(bridge.GetStream()) { AutoFlush = true };
-                                try
-                                {
-                                    for (string line; (line = reader.ReadLine()) != null;)
-                                    {
-                                        lock (received) received.Add(c + " " + line);
-                                        writer.Write(line.Contains("<QUERY><DOORS><Garage>")
-                                            ? "<12/14/26><0:0:0><LOGON ACCEPTED>||<12/14/26><0:0:0><DOORSTATUS><Garage><CLOSED><LOCKDOWN><AREA><COMMON>|<END IDFILE>|<ACK>|"
-                                            : "<ACK>|");
-                                    }
-                                }
-                                catch (IOException) { }
-                            }
-                        }) { IsBackground = true }.Start();
-                    }
+                    lock (received) received.Add((n + 1) + " " + line);
+                    writer.Write(line.Contains("<QUERY><DOORS><Garage>")
+                        ? "<12/14/26><0:0:0><LOGON ACCEPTED>||<12/14/26><0:0:0><DOORSTATUS><Garage><CLOSED><LOCKDOWN><AREA><COMMON>|<END IDFILE>|<ACK>|"
+                        : "<ACK>|");
                 }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
-            return panrServ;
+            });
         }
 
         // The bridge's Melravia client against it: a door command sent with disconnectWhenDone
@@ -65,7 +43,7 @@ namespace Tests.MXPBridge
             Program._ApplicationClosing = false;   // a running bridge, also after an earlier test's window closed
             try
             {
-                var melravia = new Melravia_AC("127.0.0.1", ((IPEndPoint)panrServ.LocalEndpoint).Port, new XRelay(), "mx", "mxpass");
+                var melravia = new Melravia_AC("127.0.0.1", PortOf(panrServ), new XRelay(), "mx", "mxpass");
                 Assert.True(melravia.ACSendCommand("<LOGON><u><p>|<LOCKDOWN><Garage>|", true));
                 doorSrc door = melravia.ACGetDoor("Garage", true);
                 Assert.Equal(new[] { "1 <LOGON><mx><mxpass>|<LOCKDOWN><Garage>|", "2 <LOGON><mx><mxpass>|<QUERY><DOORS><Garage>|" }, received);
@@ -84,17 +62,14 @@ namespace Tests.MXPBridge
             int port = FreePortBase();
             var ini = Ini(2, port);
             ini["acListenPort"] = new[] { "LONG", FreePortBase().ToString() };
-            ini["remotePort"] = new[] { "LONG", ((IPEndPoint)panrServ.LocalEndpoint).Port.ToString() };
+            ini["remotePort"] = new[] { "LONG", PortOf(panrServ).ToString() };
             ini["mUser"] = new[] { "STRING", "mx" };
             ini["mPass"] = new[] { "STRING", "mxpass" };
             try
             {
                 Run(ini, formMain =>
                 {
-                    var plugin = new TcpClient();
-                    for (var end = DateTime.Now.AddSeconds(30); !plugin.Connected; Thread.Sleep(200))
-                        try { plugin.Connect("127.0.0.1", port); } catch (SocketException) when (DateTime.Now < end) { }
-                    using (plugin)
+                    using (TcpClient plugin = Dial(port))
                     {
                         byte[] both = Encoding.ASCII.GetBytes("<LOGON><u><p>|<LOCKDOWN><Garage>|\r\n<LOGON><u><p>|<UNLOCK><Main>|\r\n");
                         plugin.GetStream().Write(both, 0, both.Length);

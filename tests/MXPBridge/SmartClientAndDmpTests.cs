@@ -33,31 +33,9 @@ namespace Tests.MXPBridge
             return log;
         }
 
-        // Accepts connections on a background thread and hands each to serve(connection number, client).
-        static TcpListener Fake(Action<int, TcpClient> serve)
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            new Thread(() =>
-            {
-                try
-                {
-                    for (int n = 0; ; n++)
-                    {
-                        TcpClient c = listener.AcceptTcpClient();
-                        int k = n;
-                        new Thread(() => { try { using (c) serve(k, c); } catch (Exception) { } }) { IsBackground = true }.Start();
-                    }
-                }
-                catch (Exception) { }
-            }) { IsBackground = true }.Start();
-            return listener;
-        }
-
-        static int PortOf(TcpListener l) { return ((IPEndPoint)l.LocalEndpoint).Port; }
-
-        [Fact]
-        public void SmartClientLinesGoToTheRecipientAndItsRepliesComeBack()
+        // Two Smart-Client lines through the bridge in mode 0 to a recipient that answers each line:
+        // written one by one, each after the last reply, or both in one write (read line by line).
+        static void RelayTwoSmartClientLines(bool inOneWrite)
         {
             var received = new List<string>();
             TcpListener recipient = Fake((n, c) =>
@@ -83,9 +61,12 @@ namespace Tests.MXPBridge
                         sender.ReceiveTimeout = 10000;
                         var reader = new StreamReader(sender.GetStream());
                         var writer = new StreamWriter(sender.GetStream()) { AutoFlush = true };
+                        if (inOneWrite)
+                            writer.Write(lines[0] + "\r\n" + lines[1] + "\r\n");
                         foreach (string line in lines)
                         {
-                            writer.WriteLine(line);
+                            if (!inOneWrite)
+                                writer.WriteLine(line);
                             replies.Add(reader.ReadLine());
                         }
                     }
@@ -96,6 +77,12 @@ namespace Tests.MXPBridge
 
             Assert.Equal(lines, received);
             Assert.Equal(new[] { "<ACK>|1|", "<ACK>|2|" }, replies);
+        }
+
+        [Fact]
+        public void SmartClientLinesGoToTheRecipientAndItsRepliesComeBack()
+        {
+            RelayTwoSmartClientLines(false);
         }
 
         [Fact]
@@ -177,6 +164,30 @@ namespace Tests.MXPBridge
             });
         }
 
+        // Mode 1 with DMP against a fake panel of these doors that sends these reports, until the
+        // bridge has relayed the last report (within seconds); returns the log.
+        static string RunDmpBridge(string[] doors, string[] reports, string lastReport, int seconds)
+        {
+            ManualResetEventSlim windowClosed = new ManualResetEventSlim(), reportsEnd = new ManualResetEventSlim();
+            TcpListener panel = FakePanel(doors, reports, windowClosed, reportsEnd), web = FakeWebPort();
+            try
+            {
+                return RunBridge(readLog =>
+                    {
+                        Assert.True(WaitFor(() => readLog().Contains("Client to Relay: " + lastReport), seconds), readLog());
+                        // Closed once the report reader is back waiting for the next line (it then
+                        // prints its dot), not while it still calls into the window.
+                        Assert.True(WaitFor(() => readLog().Split(new[] { "Client to Relay: " + lastReport }, StringSplitOptions.None)[1].Contains(": ."), 10), readLog());
+                    },
+                    () => { windowClosed.Set(); return reportsEnd.IsSet; },
+                    "appMode LONG 1", "doorSys STRING DMP", "remoteMethod LONG 0", "localPort LONG " + FreePortBase(), "remotePort LONG " + PortOf(web),
+                    "lstn_IPdSys STRING 127.0.0.1", "lstn_PortDSys LONG " + PortOf(panel), "lstn_AcctDSys STRING 1234", "lstn_IPBrdg STRING 127.0.0.1");
+            }
+            finally { panel.Stop(); web.Stop(); }
+        }
+
+        static readonly string MessagesLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VideoOS.Platform.Messages.log");
+
         [Fact]
         public void DmpPanelReportsBecomeVmsAlarmsNamedWithThePanelsDoors()
         {
@@ -184,26 +195,9 @@ namespace Tests.MXPBridge
             string[] doors = { "Door_01 Lobby" + tag, "Door_02 Garage" + tag };
             string unknown = @"@ 1234 \Zq\" + tag;
             string[] reports = { @"@ 1234 \& 0Zj\t DON\vd1\u 5""JOHN SMITH""", @"@ 1234 \& 0Zj\t DDA\vd2\u 7""JANE DOE""", unknown };
-            ManualResetEventSlim windowClosed = new ManualResetEventSlim(), reportsEnd = new ManualResetEventSlim();
-            TcpListener panel = FakePanel(doors, reports, windowClosed, reportsEnd), web = FakeWebPort();
-            string messagesLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VideoOS.Platform.Messages.log");
-            string log;
-            try
-            {
-                log = RunBridge(readLog =>
-                    {
-                        Assert.True(WaitFor(() => readLog().Contains("Client to Relay: " + unknown), 40), readLog());
-                        // Closed once the report reader is back waiting for the next line (it then
-                        // prints its dot), not while it still calls into the window.
-                        Assert.True(WaitFor(() => readLog().Split(new[] { "Client to Relay: " + unknown }, StringSplitOptions.None)[1].Contains(": ."), 10), readLog());
-                    },
-                    () => { windowClosed.Set(); return reportsEnd.IsSet; },
-                    "appMode LONG 1", "doorSys STRING DMP", "remoteMethod LONG 0", "localPort LONG " + FreePortBase(), "remotePort LONG " + PortOf(web),
-                    "lstn_IPdSys STRING 127.0.0.1", "lstn_PortDSys LONG " + PortOf(panel), "lstn_AcctDSys STRING 1234", "lstn_IPBrdg STRING 127.0.0.1");
-            }
-            finally { panel.Stop(); web.Stop(); }
+            string log = RunDmpBridge(doors, reports, unknown, 40);
 
-            string[] alarms = File.ReadAllLines(messagesLog).Where(l => l.Contains(tag) && l.Contains("Server.NewAlarmCommand")).ToArray();
+            string[] alarms = File.ReadAllLines(MessagesLog).Where(l => l.Contains(tag) && l.Contains("Server.NewAlarmCommand")).ToArray();
             Assert.Equal(2, alarms.Length);
             Assert.Contains("UNLOCK  " + doors[0] + "   JOHN SMITH", alarms[0]);
             Assert.Contains("ADMIT  " + doors[1] + "   JANE DOE", alarms[1]);
@@ -228,55 +222,12 @@ namespace Tests.MXPBridge
         [Fact]
         public void LinesWrittenTogetherAreEachHandledAtOnce()
         {
-            var received = new List<string>();
-            TcpListener recipient = Fake((n, c) =>
-            {
-                var reader = new StreamReader(c.GetStream());
-                var writer = new StreamWriter(c.GetStream()) { AutoFlush = true };
-                for (string line; (line = reader.ReadLine()) != null; ) { lock (received) received.Add(line); writer.WriteLine("<ACK>|" + received.Count + "|"); }
-            });
-            int port = FreePortBase();
-            string[] lines = { "<12/13/2026><23:25:00><ALARM><Front Door Camera 1><Zone A>", "<12/13/2026><23:26:00><ALARM><Lobby Camera 2><Zone B>" };
-            var replies = new List<string>();
-            try
-            {
-                RunBridge(readLog =>
-                {
-                    Assert.True(WaitFor(() => readLog().Contains("Waiting for connection from Smart-Client"), 30), readLog());
-                    using (var sender = new TcpClient("127.0.0.1", port))
-                    {
-                        sender.ReceiveTimeout = 10000;
-                        byte[] both = Encoding.ASCII.GetBytes(lines[0] + "\r\n" + lines[1] + "\r\n");
-                        sender.GetStream().Write(both, 0, both.Length);
-                        var reader = new StreamReader(sender.GetStream());
-                        replies.Add(reader.ReadLine());
-                        replies.Add(reader.ReadLine());
-                    }
-                }, () => { try { var l = new TcpListener(IPAddress.Any, port); l.Start(); l.Stop(); return true; } catch (SocketException) { return false; } },
-                "appMode LONG 0", "doorSys STRING MELRAVIA", "localPort LONG " + port, "remotePort LONG " + PortOf(recipient));
-            }
-            finally { recipient.Stop(); }
-            Assert.Equal(lines, received);
-            Assert.Equal(new[] { "<ACK>|1|", "<ACK>|2|" }, replies);
+            RelayTwoSmartClientLines(true);
 
             string tag = Guid.NewGuid().ToString("N").Substring(0, 8);
             string[] reports = { @"@ 1234 \& 0Zj\t DON\vd1\u 5""JOHN SMITH""", @"@ 1234 \& 0Zj\t DDA\vd1\u 7""JANE DOE""" };
-            ManualResetEventSlim windowClosed = new ManualResetEventSlim(), reportsEnd = new ManualResetEventSlim();
-            TcpListener panel = FakePanel(new[] { "Door_01 Lobby" + tag }, new[] { string.Join("\r\n", reports) }, windowClosed, reportsEnd), web = FakeWebPort();
-            try
-            {
-                RunBridge(readLog =>
-                    {
-                        Assert.True(WaitFor(() => readLog().Contains("Client to Relay: " + reports[1]), 20), readLog());
-                        Assert.True(WaitFor(() => readLog().Split(new[] { "Client to Relay: " + reports[1] }, StringSplitOptions.None)[1].Contains(": ."), 10), readLog());
-                    },
-                    () => { windowClosed.Set(); return reportsEnd.IsSet; },
-                    "appMode LONG 1", "doorSys STRING DMP", "remoteMethod LONG 0", "localPort LONG " + FreePortBase(), "remotePort LONG " + PortOf(web),
-                    "lstn_IPdSys STRING 127.0.0.1", "lstn_PortDSys LONG " + PortOf(panel), "lstn_AcctDSys STRING 1234", "lstn_IPBrdg STRING 127.0.0.1");
-            }
-            finally { panel.Stop(); web.Stop(); }
-            string messagesLog = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "VideoOS.Platform.Messages.log");
-            Assert.Equal(2, File.ReadAllLines(messagesLog).Count(l => l.Contains(tag) && l.Contains("Server.NewAlarmCommand")));
+            RunDmpBridge(new[] { "Door_01 Lobby" + tag }, new[] { string.Join("\r\n", reports) }, reports[1], 20);
+            Assert.Equal(2, File.ReadAllLines(MessagesLog).Count(l => l.Contains(tag) && l.Contains("Server.NewAlarmCommand")));
         }
     }
 }
