@@ -667,7 +667,9 @@ namespace PANRServ
                 // Initialize Local/This PC out-bound aka PureAccess client receiver_connection_thread (HTTP server listening thread)
                 if (!int.TryParse(this.textBoxInputPort_Text, out int port) || (port < 1)) { port = 1235; }
                 _localSrvTCP = new thBasicInputTCP(this, port);
-                this.AddToTextBoxLog($"Listening for client to connect on port({port}). View Console for test output.{Environment.NewLine}");
+                // The listener's thread logs at once, and under Mono its Invoke runs on that thread while the form
+                // is still loading: this line takes the log box's lock as every other writer does.
+                lock (_LockTextBoxLog) { this.AddToTextBoxLog($"Listening for client to connect on port({port}). View Console for test output.{Environment.NewLine}"); }
 
 				// change Size and position from text/local config....
                 PositionAppFromConfigFile();
