@@ -35,14 +35,13 @@ namespace Tests.DRAVAVEX
             }
         }
 
-        // Disconnect then Connect, as the event server does when the plug-in is disabled and enabled
-        // or its properties change: the server goes offline and back online, the P+1 listener
-        // answers again and a door command reaches the bridge on its new connection.
-        [Fact]
-        public void DisconnectThenConnectGoesOfflineAndComesBack()
+        // A fake bridge on P (P+1 left free for the plug-in's listener) that answers the plug-in's
+        // configuration requests and keeps each line it gets with its connection's number, and the
+        // plug-in started against it as PluginHost starts it; watch sees the system before its properties are set.
+        static ACSystem StartPluginAgainstFakeBridge(List<string> received, Action<ACSystem> watch, out int port, out TcpListener bridge, out ACProperty[] properties)
         {
-            int port = 0;
-            TcpListener bridge = null;
+            port = 0;
+            bridge = null;
             for (int p = 42000 + new Random().Next(15000); bridge == null; p += 2)
             {
                 var portIn = new TcpListener(IPAddress.Any, p + 1);
@@ -50,14 +49,14 @@ namespace Tests.DRAVAVEX
                 var l = new TcpListener(IPAddress.Loopback, p);
                 try { l.Start(); bridge = l; port = p; } catch (SocketException) { }
             }
-            var received = new List<string>();
+            TcpListener listener = bridge;
             string t = ((char)166).ToString();
             new Thread(() =>
             {
                 try
                 {
                     for (int connection = 1; ; connection++)
-                        using (TcpClient plugin = bridge.AcceptTcpClient())
+                        using (TcpClient plugin = listener.AcceptTcpClient())
                         {
                             var reader = new StreamReader(plugin.GetStream(), Cp1252);
                             var writer = new StreamWriter(plugin.GetStream(), Cp1252) { AutoFlush = true };
@@ -80,20 +79,31 @@ namespace Tests.DRAVAVEX
             definition.Init();
             ACPlugin acPlugin = definition.ACPlugins.Single();
             acPlugin.Init();
-            var properties = new[] { new ACProperty("Address", "127.0.0.1"), new ACProperty("Port", port.ToString()) };
+            properties = new[] { new ACProperty("Address", "127.0.0.1"), new ACProperty("Port", port.ToString()) };
             ACSystem system = acPlugin.GenerateAccessControlSystem();
             system.Init(null);
-            var serverStates = new List<string>();
-            system.StateManager.StatesChanged += states =>
-            {
-                lock (serverStates) serverStates.AddRange(states.Select(s => s.ToString()).Where(s => s.Contains("Server")));
-            };
-            Func<string> lastServerState = () => { lock (serverStates) return serverStates.LastOrDefault() ?? ""; };
+            watch(system);
             system.SetProperties(properties);
+            system.ConfigurationManager.FetchConfiguration();
+            system.ConnectionManager.Connect();
+            return system;
+        }
+
+        // Disconnect then Connect, as the event server does when the plug-in is disabled and enabled
+        // or its properties change: the server goes offline and back online, the P+1 listener
+        // answers again and a door command reaches the bridge on its new connection.
+        [Fact]
+        public void DisconnectThenConnectGoesOfflineAndComesBack()
+        {
+            var received = new List<string>();
+            var serverStates = new List<string>();
+            ACSystem system = StartPluginAgainstFakeBridge(received, s => s.StateManager.StatesChanged += states =>
+            {
+                lock (serverStates) serverStates.AddRange(states.Select(st => st.ToString()).Where(st => st.Contains("Server")));
+            }, out int port, out TcpListener bridge, out ACProperty[] properties);
+            Func<string> lastServerState = () => { lock (serverStates) return serverStates.LastOrDefault() ?? ""; };
             try
             {
-                system.ConfigurationManager.FetchConfiguration();
-                system.ConnectionManager.Connect();
                 Assert.Equal("DOES_TestDeny", AskPortIn(port + 1));
                 Until(() => lastServerState().Contains("ServerConnected"), "not online: " + lastServerState());
 
@@ -110,6 +120,41 @@ namespace Tests.DRAVAVEX
             }
             finally
             {
+                system.ConnectionManager.Disconnect();
+                system.Close();
+                bridge.Stop();
+            }
+        }
+
+        // The bridge writes a door's status line and a queued event line to P+1 together: the event
+        // line, already in the listener's reader, is handled and acknowledged without waiting for more bytes.
+        [Fact]
+        public void EventLineWrittenWithADoorLineIsHandledAndAcknowledged()
+        {
+            var events = new List<string>();
+            ACSystem system = StartPluginAgainstFakeBridge(new List<string>(), s => s.EventManager.EventsOccurred += fired =>
+            {
+                lock (events) events.AddRange(fired.Select(e => e.ToString()));
+            }, out int port, out TcpListener bridge, out _);
+            string t = ((char)166).ToString();
+            TcpClient bridgeOn89 = null;
+            try
+            {
+                Until(() => { try { bridgeOn89 = new TcpClient("127.0.0.1", port + 1); return true; } catch (SocketException) { return false; } }, "no P+1 listener");
+                bridgeOn89.ReceiveTimeout = 5000;
+                var writer = new StreamWriter(bridgeOn89.GetStream(), Cp1252);
+                writer.Write("<xPro.start.reqDoor1><Site" + t + "Site" + t + "Front Area" + t + "Front Area" + t + "Front" + t + "Front" + t + "CLOSED" + t + "UNLOCKED><xPro.stop>|\r\n" +
+                    "<xPro.start.EVENT><xpTime" + t + "12/14/2026 07:40:00><doorRdrId" + t + "Front><userId" + t + "><eventName" + t + "UNLOCKED><eventType" + t + "DOOR><message" + t + "m><isOpen" + t + "F><isLocked" + t + "F><badge" + t + "><xPro.stop>|\r\n");
+                writer.Flush();
+                string reply;
+                try { reply = new StreamReader(bridgeOn89.GetStream(), Cp1252).ReadLine(); }
+                catch (IOException) { reply = null; }
+                Assert.Equal("<ACK>|", reply);
+                Until(() => { lock (events) return events.Any(e => e.Contains("Unlocked from Front Area")); }, "no event: " + string.Join(" / ", events));
+            }
+            finally
+            {
+                bridgeOn89?.Close();
                 system.ConnectionManager.Disconnect();
                 system.Close();
                 bridge.Stop();

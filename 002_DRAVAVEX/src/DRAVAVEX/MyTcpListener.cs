@@ -33,6 +33,7 @@ namespace DRAVAVEX {
         private TcpClient _client;
         private NetworkStream _stream;
         private StreamReader _streamReader;
+        private bool _readerHasRead = false;
         private StreamWriter _streamWriter;
         private char _isOpen = '?';
         private char _isLocked = '?';
@@ -100,6 +101,7 @@ namespace DRAVAVEX {
                         _client = _listener.AcceptTcpClient();
                         _stream = _client.GetStream();
                         _streamReader = new StreamReader(_stream, EncodingUtil._reader_streamEncoding);
+                        _readerHasRead = false;
                         _streamWriter = new StreamWriter(_stream, EncodingUtil._reader_streamEncoding);
 
                         stageDbg = 85;
@@ -142,7 +144,7 @@ namespace DRAVAVEX {
                     string typeReceived = "";
 
                     stageDbg = 120;
-                    if (_stream.DataAvailable) {
+                    if (lineOrDataAvailable()) {
                         recvReqAndReply(ref typeReceived);
 
                         if (_DBUGMSG2016SEP30) {
@@ -226,6 +228,12 @@ namespace DRAVAVEX {
         }
         private static DateTime _showDataAvailableTime = DateTime.Now;
 
+        // DataAvailable sees only the socket, not lines the reader already took in; a reader that has not
+        // read yet is not asked, as its Peek would wait for the socket.
+        private bool lineOrDataAvailable() {
+            return _stream.DataAvailable || (_readerHasRead && _streamReader.Peek() >= 0);
+        }
+
 
         private struct recvReqOnHold {
             public recvReqOnHold(DateTime timeOutAt, bool wait, string doorRdrId, List<string> reqOnHoldList) {
@@ -255,11 +263,12 @@ namespace DRAVAVEX {
             string getValuesOfLockAndOpen_at = "249.000";
             try {
                 LogFile.ACUtil_Log(3, "MXPBTcpListener", "Starting recvReqAndReply()");
-                if (_stream.DataAvailable) {
+                if (lineOrDataAvailable()) {
 
 
                     try {
                         rawLine = _streamReader.ReadLine();
+                        _readerHasRead = true;
                     } catch (Exception e) {
                         LogFile.ACUtil_Log(2, "reqReqAndReply", "Listener Read Exception: " + e.Message);
                     }
