@@ -360,11 +360,11 @@ namespace DRAVAVEX.Managers
                                 {
                                     credPictrImg = null;
                                 }
-                                DRAVAVEX.Plugin.LogFile.ACUtil_Log(3, "Credential", "Picture of(" + name + ": " + cred_Attribs[3] + ") Success.");
+                                DRAVAVEX.Plugin.LogFile.ACUtil_Log(3, "Credential", "Picture of(" + name + ": " + (cred_Attribs.Length > 3 ? cred_Attribs[3] : "") + ") Success.");
                             }
                             catch (Exception exPix)
                             {
-                                DRAVAVEX.Plugin.LogFile.ACUtil_Err("Credential", "Picture of(" + name + ": " + cred_Attribs[3] + ") Exception: " + exPix.Message);
+                                DRAVAVEX.Plugin.LogFile.ACUtil_Err("Credential", "Picture of(" + name + ": " + (cred_Attribs.Length > 3 ? cred_Attribs[3] : "") + ") Exception: " + exPix.Message);
                                 // A failed picture still lets the holder be added, without an
                                 // image.
                                 credPictrImg = null;   // If there was an exception, we do not have a picture
@@ -460,7 +460,7 @@ namespace DRAVAVEX.Managers
             ACCredentialHolder result = null;
 			LogFile.ACUtil_Log(1, "MXPBCredentialHolderManager", "GetCredentialHolder(" + credentialHolderId + ")");
 			DRAVAVEX.Plugin.LogFile.ACUtil_Log(4, "MXPBridgeCredentialHolderManager", "0061: CredentialHolderManager.GetCredentialHolder");
-            _credentialCacheLock.EnterReadLock();
+            _credentialCacheLock.EnterUpgradeableReadLock();
             try
             {
             	try {
@@ -502,8 +502,16 @@ namespace DRAVAVEX.Managers
                     List<String> roles = new System.Collections.Generic.List<System.String> { "Admin" };
 
                     bool addToCache_DidNotWork_add_yourself = true;
-                    result = processGetUsersResults(serverMessageC, addToCache_DidNotWork_add_yourself,  ref errMsg,
-                        new List<ACProperty>(propertyAy), 4, roles, ref errMsgC);
+                    _credentialCacheLock.EnterWriteLock();
+                    try
+                    {
+                        result = processGetUsersResults(serverMessageC, addToCache_DidNotWork_add_yourself,  ref errMsg,
+                            new List<ACProperty>(propertyAy), 4, roles, ref errMsgC);
+                    }
+                    finally
+                    {
+                        _credentialCacheLock.ExitWriteLock();
+                    }
                     return result;
                 }
             }
@@ -514,7 +522,7 @@ namespace DRAVAVEX.Managers
             }
             finally
             {
-                _credentialCacheLock.ExitReadLock();
+                _credentialCacheLock.ExitUpgradeableReadLock();
             }
             return result;
         }
