@@ -231,6 +231,11 @@ namespace DRAVAVEX.Managers
                                 // The reader id taken from the payload is looked up as a door item
                                 // id.
                                 DoorItem changedDoorItem = _system.ConfigurationManager.LookupItem<DoorItem>(doorReader);
+                                if (changedDoorItem == null)
+                                {
+                                    LogFile.ACUtil_Log(3, "chngDrStFromMX", "[\"#3:RefreshStatus\"]" + doorReader + " not found as a door item.");
+                                    continue;
+                                }
                                 char isOpenBool = 'F';
                                 char isLockedBool = 'F';
                                 // Sets the open and locked flags by reference and returns the
