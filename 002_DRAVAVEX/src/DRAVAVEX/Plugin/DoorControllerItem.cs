@@ -157,7 +157,7 @@ namespace DRAVAVEX.Plugin
                 case DoorPhysicalState.Closed:
                     return "DoorClosed";
                 case DoorPhysicalState.Fault:
-                    return "DoorClosed";
+                    return "Unknown";
             }
             return "Unknown";
         }
