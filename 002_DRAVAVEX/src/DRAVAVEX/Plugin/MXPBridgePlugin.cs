@@ -140,7 +140,7 @@ namespace DRAVAVEX.Plugin
                     StringResources.Password,
                     "password",
                     0,
-                    false,
+                    true,
                     StringResources.PasswordToolTip,
                      "PasswordStringType",
                     new List<ACProperty>()),
