@@ -172,8 +172,9 @@ namespace DRAVAVEX.Plugin
             if (_externalCommands != null && _configurationManager != null)
             {
                 _externalCommands.Clear();
-                Uri uri = new Uri(string.Format("http://{0}", _configurationManager.AccessMgmtAddr));
-                _externalCommands.Add(new ACExternalCommand(StringResources.ExternalCommand_AccessManagement, uri.ToString(), ACExternalCommandTypes.OpenUrlInExternalBrowser, 1));
+                Uri uri;
+                if (Uri.TryCreate(string.Format("http://{0}", _configurationManager.AccessMgmtAddr), UriKind.Absolute, out uri))
+                    _externalCommands.Add(new ACExternalCommand(StringResources.ExternalCommand_AccessManagement, uri.ToString(), ACExternalCommandTypes.OpenUrlInExternalBrowser, 1));
                 // Ports are set again from the stored value in case no Port property was in this
                 // batch.
                 MXPBridgeConnectionManager.set_sys_Ports(_configurationManager.Port, "SetProperties_2");
