@@ -60,10 +60,12 @@ namespace DRAVAVEX.Plugin
             int readedChar = -1;
             try
             {
-                // The loop bound is _BUFSIZ, so at most 500 of the 2000 buffer bytes are read.
-                while (++readedChar < _BUFSIZ)
+                // Bytes are read until the end of the stream; the buffer grows as needed.
+                while (++readedChar >= 0)
                 {
                     Byte tmpByte = this.ReadByte();
+                    if (readedChar == localBuffer.Length)
+                        Array.Resize(ref localBuffer, localBuffer.Length * 2);
                     localBuffer[readedChar] = tmpByte;
                 }
             }
@@ -78,11 +80,11 @@ namespace DRAVAVEX.Plugin
             int readedChar = -1;
             try
             {
-                while (++readedChar < _BUFSIZ)
+                while (++readedChar < count && index + readedChar < buffer.Length)
                 {
-                    // Each byte becomes one char with no decoding, and writing starts at 0
-                    // whatever index and count say.
-                    buffer[readedChar] = (char)this.ReadByte();
+                    // Each byte becomes one char with no decoding, stored from index on,
+                    // up to count chars.
+                    buffer[index + readedChar] = (char)this.ReadByte();
 
                 }
             }
@@ -107,9 +109,9 @@ namespace DRAVAVEX.Plugin
 
         public void WriteLine(String value)
         {
-            // This relies on BinaryWriter.Write(string), which puts a length prefix before the
-            // text and the CR terminator.
-            this.Write(value + _lineTerminator);
+            // BinaryWriter.Write(string) would put a length prefix before the text, so the
+            // characters are written directly to keep the stream plain CR-terminated text.
+            this.Write((value + _lineTerminator).ToCharArray());
         }
     }
 
