@@ -62,10 +62,9 @@ namespace HUM
                 // file, so it can grow without limit until the next start.
                 if (fInfo.Length >= _maxLogFileSize)
                 {
-                    // The temp name adds a prefix to the whole path string, so a log name that
-                    // includes a directory gives a temp path that prefixes the directory part
-                    // instead.
-                    string tempFileName = "temp_" + _logFileName;
+                    // The temp name adds a prefix to the file name only, keeping any directory part
+                    // of the log name, so the temp file sits beside the log file.
+                    string tempFileName = Path.Combine(Path.GetDirectoryName(_logFileName) ?? "", "temp_" + Path.GetFileName(_logFileName));
                     using (var source = File.OpenRead(_logFileName))
                     {
                         if (source.CanSeek) // cell phones for example
