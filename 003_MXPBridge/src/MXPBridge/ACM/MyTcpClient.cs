@@ -81,6 +81,7 @@ namespace MXPBridge.ACM
                 return false;
             }
 
+            _connected = false;
             try
             {
                 // A port of 0 or below falls back to _DEFAULTPORT, 85.
@@ -141,8 +142,8 @@ namespace MXPBridge.ACM
                     _xRelay.UpdateStatLine(1, "Connect(" + hostName + ", " + port + ") Exception: " + e.Message);
                 }
             }
-            // Returns _connected, not a local result, so a failed connect after an earlier success
-            // still returns true until Disconnect clears it.
+            // Returns _connected, which is cleared at the start of each attempt, so a failed
+            // connect returns false.
             return _connected;
         }
 
@@ -574,9 +575,8 @@ namespace MXPBridge.ACM
                             prevBuf = now_Buf.Substring(Math.Max(0, (totalChars - responseEndWith.Length)));
                         }
 
-                        // This adds one to the count after every read, so the next Read starts one
-                        // slot later and the final Append includes that extra slot.
-                        totalChars += 1;    // next byte will be index[totalChars+1]
+                        // The next Read starts right after the chars already held, so no unwritten
+                        // slot is left between reads.
                         // Once the char buffer fills, its contents move to data and the next reads
                         // start over at index 0.
                         if (totalChars >= SSSS)
