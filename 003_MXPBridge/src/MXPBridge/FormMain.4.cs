@@ -676,7 +676,7 @@ namespace MXPBridge
          XRelay._lineTag01 = "A4FindCam3";
          // When the first fallback is active, the alarm shows the fallback's stored name instead
          // of the fallback item's own name.
-         string s2 = (_itemIfItemNotFndUSEIT) ? _itemIfItemNotFoundName : _item.Name;
+         string s2 = (s1 == "Alt1_ItemSrc") ? _itemIfItemNotFoundName : _item.Name;
          VideoOS.Platform.Data.EventSource newEventSource = new VideoOS.Platform.Data.EventSource() { FQID = _item.FQID, Name = s2 + " * " + message + " * " + eventName + " * " + eventType, Description = s1 };
          XRelay._lineTag01 = "A4FindCam4";
 
@@ -707,7 +707,7 @@ namespace MXPBridge
          
          XRelay._lineTag01 = "A4FindCam7";
          // Matrix views are not triggered for alarms raised through the first fallback item.
-         if (checkBoxMatrixOnAlarm_Checked && !_itemIfItemNotFndUSEIT)
+         if (checkBoxMatrixOnAlarm_Checked && s1 != "Alt1_ItemSrc")
          {
             XRelay._lineTag01 = "A4FindCam8";
             _xRelay.UpdateStatLine(3, "1.Looking for Matrix containing: MELRAVIA_IM-ACX" + this.MilestoneTriggerBaseName() + "_Alarm");
