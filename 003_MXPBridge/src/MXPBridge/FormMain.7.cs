@@ -521,7 +521,7 @@ namespace MXPBridge
             }
             else
             {
-                _comboBoxSendUserIDAsTest_Text = items[1];
+                _comboBoxSendUserIDAsTest_Text = (items.Length > 1) ? items[1] : "";
             }
         }
 
@@ -534,7 +534,7 @@ namespace MXPBridge
             }
             else
             {
-                _comboBoxSendUserIDAsTest_Text = items[1];
+                _comboBoxSendUserIDAsTest_Text = (items.Length > 1) ? items[1] : "";
             }
         }
         public static string _comboBoxSendUserIDAsTest_Text = "";
