@@ -692,19 +692,17 @@ namespace MXPBridge
             else
             {
                 XmlNode lku = possibleUserNode.FirstChild;
-                while (lku != null)
+                if (lku != null)
                 {
                     traverseForNewUsers_addToUserGrid(lku);
-                    lku = lku.NextSibling;
                 }
                 possibleUserNode = possibleUserNode.NextSibling;
-                // Siblings are also visited by each call's own loop and by the recursion, so a
-                // node can be reached more than once. Duplicate rows are prevented only by the
-                // foundInUsersTable check.
-                while (possibleUserNode != null)
+                // Each call handles its node and, through the recursion, the following siblings,
+                // so the first child and the next sibling are each visited once. Duplicate rows
+                // are prevented by the foundInUsersTable check.
+                if (possibleUserNode != null)
                 {
                     traverseForNewUsers_addToUserGrid(possibleUserNode);
-                    possibleUserNode = possibleUserNode.NextSibling;
                 }
             }
         }
