@@ -86,11 +86,11 @@ namespace MXPBridge
 						catch (SocketException e)
 						{
 							// The failed socket is closed before the next address gets a new one;
-							// after the last failure tcpSocket still refers to a closed socket, so
-							// isClosed() returns false.
+							// after the last failure tcpSocket is null, so isClosed() returns true.
 							if (tcpSocket != null)
 							{
 								tcpSocket.Close();
+								tcpSocket = null;
 							}
 							// Only log message if we tried the last host in the list.
 							if (i == resolvedServer.Length - 1)
@@ -142,6 +142,7 @@ namespace MXPBridge
 							if (tcpSocket != null)
 							{
 								tcpSocket.Close();
+								tcpSocket = null;
 							}
 							// Only log message if we tried the last host in the list.
 							if (i == resolvedServer.AddressList.Length - 1)
@@ -173,7 +174,8 @@ namespace MXPBridge
 			while ((dtStart.AddMilliseconds(timeoutMillisec) >= DateTime.Now)
 				&& index < bufsize)
 			{
-				if (networkStream.DataAvailable)
+				// A reader that has not read yet is not asked, as its Peek would wait for the socket.
+				if (networkStream.DataAvailable || (index > 0 && reader.Peek() >= 0))
 				{
 					if (ACM.Melravia_AC.doDansChar) _v6Relay.UpdateStatus(iniFileMX._level_Trivial, index.ToString() + ".");
 					read = reader.Read(retChar, index, 1);
