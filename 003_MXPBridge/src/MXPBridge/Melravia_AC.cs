@@ -458,10 +458,10 @@ namespace MXPBridge
                         }
                         char[] data = new char[300];
                         int nextChar = 0;
-                        // Reads one character at a time. After each character the 350 ms window
-                        // restarts, so the reply counts as complete once the stream stays idle for
-                        // 350 ms.
-                        while (_tcpMelraviaCli._stream.DataAvailable)
+                        // Reads one character at a time; chars the reader already holds count as
+                        // waiting. After each character the 350 ms window restarts, so the reply
+                        // counts as complete once the stream stays idle for 350 ms.
+                        while (_tcpMelraviaCli._stream.DataAvailable || (nextChar > 0 && _tcpMelraviaCli._streamReader.Peek() >= 0))
                         {
                             char[] oneC = new char[1];
                             int numRead = _tcpMelraviaCli._streamReader.ReadBlock(oneC, 0, 1);
@@ -472,7 +472,7 @@ namespace MXPBridge
                             quitAfterDate = DateTime.Now.AddMilliseconds(milSecPerChar);
                             while (true)
                             {
-                                if ( ! _tcpMelraviaCli._stream.DataAvailable
+                                if ( ! _tcpMelraviaCli._stream.DataAvailable && _tcpMelraviaCli._streamReader.Peek() < 0
                                      && quitAfterDate > DateTime.Now
                                    )
                                 {
@@ -712,7 +712,7 @@ namespace MXPBridge
 
                             // Offsets after "IDFILE": +1 last name, +2 first name, +3 is placed
                             // between the initials, +4 holds the id the controller returned.
-                            if (elementAy[x].ToUpper().Equals("IDFILE") && xp2 < numElements && xp1 < elementAy.Length)
+                            if (elementAy[x].ToUpper().Equals("IDFILE") && xp4 < numElements && xp4 < elementAy.Length)
                             {
                                 // A last name containing '~' is accepted only if isTildaUser finds
                                 // it in FormMain._tildaUsers. Otherwise the user is rejected.
