@@ -306,13 +306,12 @@ namespace MXPBridge
         {
             foreach (string s in args)
             {
-                // A GETCAMS or OUTFILE argument switches to list-cameras-and-exit mode; text after
-                // the first ':' becomes the output file, so a path that itself holds ':' is cut
-                // short.
+                // A GETCAMS or OUTFILE argument switches to list-cameras-and-exit mode; all text
+                // after the first ':' becomes the output file, including any further ':'.
                 if (s.ToUpper().Contains("GETCAMS") || s.ToUpper().Contains("OUTFILE"))
                 {
                     FormMain._getCamListAndExit = true;
-                    string[] filePath_ay = s.Split(':');
+                    string[] filePath_ay = s.Split(new char[] { ':' }, 2);
                     if (filePath_ay.Length > 1)
                     {
                         if (filePath_ay[1].Length > 0)
