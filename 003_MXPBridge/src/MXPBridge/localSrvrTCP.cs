@@ -267,8 +267,9 @@ using MXSHARE;
 							for (int i = count; i > 0;i--) {
 								msgCommunication._msgCommForMilestList.RemoveAt(i - 1);
 							}
+						} else {
+							msgCommunication._msgCommForMilestList.Clear();
 						}
-						msgCommunication._msgCommForMilestList.Clear();						
 					}
 					iniFileMX._phHomeReadingLoop = true;
 					IfPhoneHomeIsLate_MsgMilestone();
@@ -598,7 +599,7 @@ using MXSHARE;
 							xpMsg = ("<xPro.start.reqDoor1>" + buildDoorTag(door) + "<xPro.stop>|");
 							_myTcpCli89._streamWriter.WriteLine(xpMsg); // String to send to melravia
 							_myTcpCli89._streamWriter.Flush();
-							bool isLocked = door.doorMode.Substring(0,4).Equals("LOCK");
+							bool isLocked = door.doorMode.StartsWith("LOCK", StringComparison.Ordinal);
 							if (_waitB4QueryStartLocked != isLocked) {
 								_waitB4QuerysMore = 0;
 							} else {
@@ -1444,7 +1445,7 @@ using MXSHARE;
                                     string eventText = "";
                                     int doorAt = relayMessage.IndexOf("Door_");
                                     if (doorAt >= 0) {
-                                        itemName = relayMessage.Substring(doorAt, 7);
+                                        itemName = relayMessage.Substring(doorAt, Math.Min(7, relayMessage.Length - doorAt));
                                     }
                                     int tagEnd = relayMessage.IndexOf(">");
                                     if (tagEnd >= 0 && relayMessage.Length > tagEnd + 1) {
