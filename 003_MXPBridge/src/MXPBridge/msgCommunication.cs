@@ -303,8 +303,8 @@ namespace MXPBridge
                                     // initialized as a second slot for the same key.
                                     msgCommIndexAvailable = -2; //so that if slot is not reset; not set force a new one
 
-                                    // The count is compared but never incremented here, so a
-                                    // matched slot keeps the count it was given when created.
+                                    // Equals above has already counted this repeat, or restarted
+                                    // the count at 1 after an expired window; it is only compared here.
                                     if (_msgCommEventAy[x].count == _msgCommEventAy[x].dbOnlyDoEventOnNum)
                                     {
                                         //do event write
@@ -562,8 +562,31 @@ namespace MXPBridge
                             }
                             if (msgCommIndexAvailable >= 0)
                             {
-                                // This path does no device lookup, so the new slot reuses whatever
-                                // debounce time, count and schedule row are left in the slot.
+                                // A new slot gets its debounce time, configured count and schedule
+                                // row from the device lookup; a failed lookup gives 0 ms and 0.
+                                string dbOnlyDoEventSeconds = "";
+                                string dbOnlyDoEventOnNum = "";
+                                bool deviceEnabled = true;
+                                int scheduleRow = -1;
+                                if (null != FormMain._this.deviceFindByMapping(xDeviceNum, ref dbOnlyDoEventSeconds, ref dbOnlyDoEventOnNum, ref deviceEnabled, ref scheduleRow))
+                                {
+                                    int holderOnNum = 0;
+                                    float holderSeconds = 0f;
+                                    if (float.TryParse(dbOnlyDoEventSeconds, out holderSeconds))
+                                        _msgCommEventAy[msgCommIndexAvailable].dbOnlyDoEventMillsec = (int)(holderSeconds * 1000f);
+                                    else
+                                        _msgCommEventAy[msgCommIndexAvailable].dbOnlyDoEventMillsec = 0;
+                                    if (int.TryParse(dbOnlyDoEventOnNum, out holderOnNum))
+                                        _msgCommEventAy[msgCommIndexAvailable].dbOnlyDoEventOnNum = holderOnNum;
+                                    else
+                                        _msgCommEventAy[msgCommIndexAvailable].dbOnlyDoEventOnNum = 0;
+                                }
+                                else
+                                {
+                                    _msgCommEventAy[msgCommIndexAvailable].dbOnlyDoEventMillsec = 0;
+                                    _msgCommEventAy[msgCommIndexAvailable].dbOnlyDoEventOnNum = 0;
+                                }
+                                _msgCommEventAy[msgCommIndexAvailable].scheduleRow = scheduleRow;
                                 _msgCommEventAy[msgCommIndexAvailable].occuredAt = DateTime.Now;
                                 _msgCommEventAy[msgCommIndexAvailable].removeAt = _msgCommEventAy[msgCommIndexAvailable].occuredAt.AddMilliseconds(_msgCommEventAy[msgCommIndexAvailable].dbOnlyDoEventMillsec);
                                 _msgCommEventAy[msgCommIndexAvailable].count = 1;
