@@ -200,16 +200,16 @@ namespace MXPBridge
                 }
 
                 object[] columnAyV;
-                // Columns 0 to 2 of each existing row are compared without case; a null in any of
+                // Columns 1 to 3 of each existing row are compared without case; a null in any of
                 // them throws, and the add ends in the catch.
                 for (int i = 0; i < dataGridViewNames.Rows.Count - _doesNothing; i++)
                 {
                     userParameter = "00102";
                     DataGridViewRow row = dataGridViewNames.Rows[i];
                     columnAyV = new object[row.Cells.Count];
-                    columnAyV[0] = row.Cells[0].Value.ToString();
-                    columnAyV[1] = row.Cells[1].Value.ToString();
-                    columnAyV[2] = row.Cells[2].Value.ToString();
+                    columnAyV[0] = row.Cells[1].Value.ToString();
+                    columnAyV[1] = row.Cells[2].Value.ToString();
+                    columnAyV[2] = row.Cells[3].Value.ToString();
 
                     if (this._column1Unique && ((string)columnAyV[0]).ToUpper().Equals(cameraName.ToUpper()))
                     {
@@ -518,9 +518,8 @@ namespace MXPBridge
                             // Each schedule line is the schedule data, then
                             // FormMain._guidSeparator, then a guid. When line cnt belongs to
                             // another guid, lines are scanned from the first on for this guid or
-                            // the default guid. If s has fewer lines than rows, this throws and
-                            // loading stops.
-                            string[] maybeBetterGuidSched = s[cnt].Split(FormMain._guidSeparator);
+                            // the default guid. A row past the last line gets the default schedule.
+                            string[] maybeBetterGuidSched = (cnt < s.Length) ? s[cnt].Split(FormMain._guidSeparator) : new string[] { iniFileMX._DEVMAPCOLDBSCHD_rowDflt, "" };
                             int adjScheduleIdx = -1;
                             while (maybeBetterGuidSched.Length > 1 && (maybeBetterGuidSched[1] != guidItem && maybeBetterGuidSched[1] != FormMain._defualtGuid && (adjScheduleIdx + 1 < s.Length)))
                             {
@@ -530,7 +529,7 @@ namespace MXPBridge
                             // is reported on the status line.
                             if (maybeBetterGuidSched.Length > 1 && maybeBetterGuidSched[1] != guidItem && maybeBetterGuidSched[1] != FormMain._defualtGuid)
                             {
-                                maybeBetterGuidSched = s[cnt].Split(FormMain._guidSeparator);
+                                maybeBetterGuidSched = (cnt < s.Length) ? s[cnt].Split(FormMain._guidSeparator) : new string[] { iniFileMX._DEVMAPCOLDBSCHD_rowDflt };
                                 FormMain._this.formMain_UpdateStatus(3, "Warning, ini / schedule mismatch: (Contact your software provider for support)");
                                 FormMain._this.formMain_UpdateStatus(3, "Warning, ini / schedule mismatch: " + ((maybeBetterGuidSched.Length > 1) ? maybeBetterGuidSched[1] : "Len<2") + " != " + guidItem);
                             }
