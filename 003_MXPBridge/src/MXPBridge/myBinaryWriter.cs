@@ -16,9 +16,9 @@ namespace MXPBridge
         }
         public void WriteLine(string value)
         {
-            // BinaryWriter.Write(string) writes a length prefix before the text, so the stream is
-            // not plain CR-terminated text.
-            Write(value + _lineTerminator);
+            // BinaryWriter.Write(string) writes a length prefix before the text, so the characters
+            // are written directly to keep the stream plain CR-terminated text.
+            Write((value + _lineTerminator).ToCharArray());
         }
     }
 }
