@@ -171,12 +171,11 @@ namespace MXPBridgeSrvc
                         string refDateString = fileInfo.Name.Substring(refFileName.Length + 1, 10);
                         // A leading 1 is prepended, then removed, so the parse works the same for
                         // zero-padded parts. "2015" becomes 12015 - 10000 = 2015; "05" becomes 105
-                        // - 100 = 5. An unparsable part gives the default, 1900 for the year or 1
-                        // for month and day.
-                        Ry = strToInt("1" + refDateString.Substring(0, 4), 11900) - 10000;
-                        Rm = strToInt("1" + refDateString.Substring(5, 2), 101) - 100;
-                        Rd = strToInt("1" + refDateString.Substring(8, 2), 101) - 100;
-                        DateTime refDate = new DateTime(Ry, Rm, Rd);
+                        // - 100 = 5. An unparsable part gives 0, and such a file is kept.
+                        Ry = strToInt("1" + refDateString.Substring(0, 4), 10000) - 10000;
+                        Rm = strToInt("1" + refDateString.Substring(5, 2), 100) - 100;
+                        Rd = strToInt("1" + refDateString.Substring(8, 2), 100) - 100;
+                        DateTime refDate = (Ry > 0 && Rm > 0 && Rd > 0) ? new DateTime(Ry, Rm, Rd) : DateTime.MaxValue;
                         DateTime today = DateTime.Now;
                         today = new DateTime(today.Year, today.Month, today.Day);
                         // With 7 days kept and today the 21st, files dated on or before the 13th
