@@ -53,6 +53,7 @@ namespace WCFServer
                     Image img = Image.FromFile(imagePathAndFileName);
                     lastLineNoOK = "1";
                     Bitmap emptyBitmap = new Bitmap(img);
+                    img.Dispose();
                     lastLineNoOK = "2";
                     mxWcfSrvrHost._xRelay.UpdateStatLine(3, "Service Channel Bitmap From File(" + imagePathAndFileName + ") to plugin.");
                     lastLineNoOK = "3";
@@ -230,6 +231,7 @@ namespace WCFServer
                 _bigString = new StringBuilder();
 
                 _bigString.Append(toBase64.ImageToBase64(img, System.Drawing.Imaging.ImageFormat.Jpeg));
+                img.Dispose();
 
                 // max length check, then do some slicing.
                 if (_bigString.Length > _blockLimit)
