@@ -126,8 +126,10 @@ namespace DRAVAVEX {
             else { hh += h; }
           }
         }
-        returnArray[ii] = hh;
-        countFilled = ii + 1;
+        if (kkk >= 0) {
+          returnArray[ii] = hh;
+          countFilled = ii + 1;
+        }
       }
       return returnArray;
     }
