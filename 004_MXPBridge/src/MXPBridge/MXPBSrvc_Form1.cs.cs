@@ -283,6 +283,7 @@ namespace MXPBridge
             _this = this;
             _sync = new System.Object();
             _mipFndItm = new MipFindItem(); MXSHARE.FOR_MXLIB._ernum = "10000";
+            InitializeComponent();
             MXSHARE.FOR_MXLIB._ernum = "10005";
 
         }//FormMain()
@@ -2186,7 +2187,7 @@ namespace MXPBridge
             XRelay._lineTag01 = "A4FindCam3";
             // When the general fallback item is in use, the alarm carries the configured fallback
             // name instead of the item's own name.
-            string itemName1 = (_itemIfItemNotFndUSEIT) ? _itemIfItemNotFoundName: _item.Name;
+            string itemName1 = (itemSrcDescription == "Alt1_ItemSrc") ? _itemIfItemNotFoundName: _item.Name;
             EventSource data = new EventSource();
             data.FQID = _item.FQID;
             data.Name = itemName1 + " * " + message + " * "
@@ -2219,9 +2220,9 @@ namespace MXPBridge
                 (new VideoOS.Platform.Messaging.Message("Server.NewAlarmCommand") { Data = alarm });
             XRelay._lineTag01 = "A4FindCam7";
 
-            // The matrix is not fired when the general-fallback flag is set, because the item may
-            // not be a camera. User-defined events still fire.
-            if (checkBoxMatrixOnAlarm_Checked && !_itemIfItemNotFndUSEIT)
+            // The matrix is not fired when the general fallback item is used, because it may not
+            // be a camera. User-defined events still fire.
+            if (checkBoxMatrixOnAlarm_Checked && itemSrcDescription != "Alt1_ItemSrc")
             {
                 XRelay._lineTag01 = "A4FindCam8";
                 _xRelay.UpdateStatLine(3, "1.Looking for Matrix containing: MELRAVIA_IM-ACX" + MilestoneTriggerBaseName() + "_Alarm");
