@@ -18,6 +18,7 @@ namespace MXPBridge
         public static string x_basicAuth = null;
         public static bool x_mLoginValidEnoughToTry = false;
         private static int _EventLogsHere = 0;
+        private static bool _logFailStopRequested = false;
         public static string _thisBaseDir = System.AppDomain.CurrentDomain.BaseDirectory;
         private static bool _preExistingLicFile = false;
         const string _tryItFileBuildLic = "trialAcx.xml";
@@ -125,7 +126,7 @@ namespace MXPBridge
                     {
                         // start this Camera list project from Milestone Station
                         FormMain._getCamListAndExit = true;
-                        string[] swch_val = arg.Split(':');
+                        string[] swch_val = arg.Split(new char[] { ':' }, 2);
                         if (swch_val.Length > 1)
                         {
                             if (swch_val[1].Length > 0)
@@ -720,8 +721,9 @@ namespace MXPBridge
                     EventLog.WriteEntry(source, ex_l.Message + "; " + message, EventLogEntryType.Error);
                     _EventLogsHere++;
                 }
-                else
+                else if (!_logFailStopRequested)
                 {
+                    _logFailStopRequested = true;
                     writeEventErrorAndStopService(source, "Stopping service.");
                 }
             }
