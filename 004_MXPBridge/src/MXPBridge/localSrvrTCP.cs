@@ -763,7 +763,7 @@ namespace MXPBridge
                                 _doorCacheUpdateOrInsertFromDoorSrc(door, true); 
                                 overridesTcpDataAvail = "<xPro.start.reqDoor1>" + buildDoorTag(door) +"<xPro.stop>|";
                                 _myTcpCli89._streamWriter.WriteLine(overridesTcpDataAvail); _myTcpCli89._streamWriter.Flush();
-                                bool isStarting_Locked = door.doorMode.Substring(0, 4).Equals("LOCK"); 
+                                bool isStarting_Locked = door.doorMode.StartsWith("LOCK", StringComparison.Ordinal); 
                                 if (_waitB4QueryStartLocked != isStarting_Locked)
                                 {
                                     _waitB4QuerysMore = 0; // if we saw our item_lock_change, then dont continue to check for other changes.
