@@ -141,10 +141,10 @@ namespace MXPBridge
         /// </summary>
         public object NewEventIndicationMessageHandler(VideoOS.Platform.Messaging.Message message, FQID dest, FQID source)
         {
-            // This first check runs outside the try block, so a null header or source name throws
-            // to the caller here before the null-safe check further down.
+            // This first check runs outside the try block, so it skips a null header or source
+            // name itself, before the null-safe check further down.
             BaseEvent baseEvnt = message.Data as VideoOS.Platform.Data.BaseEvent;
-            if (baseEvnt != null)
+            if (baseEvnt != null && baseEvnt.EventHeader != null && baseEvnt.EventHeader.Source != null && baseEvnt.EventHeader.Source.Name != null)
             {
                 if (baseEvnt.EventHeader.Source.Name.ToUpper().StartsWith(_LookingForMXPBridge_Device.ToUpper()))
                 {
@@ -195,9 +195,8 @@ namespace MXPBridge
                     //split scQualifier+CamName
                     string[] srcnameParts = srcname.Split("_~");
                     FormMain._this._xRelay.UpdateStatLine(4, "[*]EventData: MSG(" + baseEvData.EventHeader.Message + "); SRCNAME(" + srcname.ToString() + ")");
-                    // Message is not null-checked here, so a null Message throws and the catch
-                    // below reports it.
-                    if (baseEvData.EventHeader.Message.Equals("External Event") && doLog(4)) { FormMain.formMain_UpdateStatus(3, ".....[breakPt](baseEvData.EventHeader.Message.Equals(\"External Event\"))" + Environment.NewLine); }
+                    // A null Message simply skips this log line.
+                    if (baseEvData.EventHeader.Message != null && baseEvData.EventHeader.Message.Equals("External Event") && doLog(4)) { FormMain.formMain_UpdateStatus(3, ".....[breakPt](baseEvData.EventHeader.Message.Equals(\"External Event\"))" + Environment.NewLine); }
                     bool toInclude = srcnameParts[0] /*sQualifier*/.ToUpper().StartsWith(_LookingForMXPBridge_Device.ToUpper());
                     if (doLog(4)) { FormMain.formMain_UpdateStatus(3, toInclude + "==(" + srcnameParts[0].ToUpper() + ".StartsWith(" + _LookingForMXPBridge_Device.ToUpper() + "))" + Environment.NewLine); }
                     //
@@ -561,11 +560,34 @@ namespace MXPBridge
                                     FoundAvail = i;
                                 }
                             }
-                            // No device-map lookup is done here, so a new slot keeps whatever
-                            // debounce and scheduleRow values were last left in that slot, or the
-                            // defaults if it was never used.
+                            // A new key takes the free slot. Debounce settings are loaded first,
+                            // because removeAt is computed from dbOnlyDoEventMillsec.
                             if ((FoundAvail) >= 0)
                             {
+                                string devTblX_MSec = "";
+                                string devTblX_Events = "";
+                                bool devTblX_listfound = true;
+                                int devTblX_rowX = -1;
+                                if (FormMain._this.deviceFindByMapping(scCameraName, ref devTblX_MSec, ref devTblX_Events, ref devTblX_listfound, ref devTblX_rowX) != null)
+                                {
+                                    float _debounceMSec = 0;
+                                    _msgCommEventAy[FoundAvail].scheduleRow = devTblX_rowX;
+                                    if (float.TryParse(devTblX_MSec, out _debounceMSec))
+                                        _msgCommEventAy[FoundAvail].dbOnlyDoEventMillsec = (int)(_debounceMSec * 1000);
+                                    else
+                                        _msgCommEventAy[FoundAvail].dbOnlyDoEventMillsec = 0;
+
+                                    int _debounceEvents = 0;
+                                    if (int.TryParse(devTblX_Events, out _debounceEvents))
+                                        _msgCommEventAy[FoundAvail].dbOnlyDoEventOnNum = _debounceEvents;
+                                    else
+                                        _msgCommEventAy[FoundAvail].dbOnlyDoEventOnNum = 0;
+                                }
+                                else
+                                {
+                                    _msgCommEventAy[FoundAvail].dbOnlyDoEventMillsec = 0;
+                                    _msgCommEventAy[FoundAvail].dbOnlyDoEventOnNum = 0;
+                                }
                                 _msgCommEventAy[FoundAvail].occuredAt = DateTime.Now;
                                 _msgCommEventAy[FoundAvail].removeAt = _msgCommEventAy[FoundAvail].occuredAt.AddMilliseconds((double)_msgCommEventAy[FoundAvail].dbOnlyDoEventMillsec);
                                 // Must be a brand new entry, so always start out 'where it should be' and then test for 'to act'
