@@ -64,8 +64,7 @@ namespace MXPBridge
         public struct mxpbListGridStruct
         {
             /// <summary>
-            /// Compared against the new camera name in the duplicate check when column 1 uniqueness
-            /// is on.
+            /// Status text shown in column 0.
             /// </summary>
             public String statStr;  // Used for orig state string.
             public Color statColor; // status color
@@ -275,25 +274,24 @@ namespace MXPBridge
                 for (int i = 0; i < dataGridViewNames.Count - _doesNothing; i++)
                 {
                     mxpbListGridStruct row = dataGridViewNames[i];
-                    string stat = row.statStr;
                     string cam = row.cameraStr;
                     string dev = row.deviceStr;
+                    string guid = row.guidStr;
 
-                    // Column 1 uniqueness compares the status text of existing rows with the new
-                    // camera name, case-insensitively, and rejects the add.
-                    if (_column1Unique && stat.ToUpper().Equals(cameraName.ToUpper()))
+                    // Column 1 uniqueness compares the camera name of existing rows with the new
+                    // one, case-insensitively, and rejects the add.
+                    if (_column1Unique && cam.ToUpper().Equals(cameraName.ToUpper()))
                     {
                         FormMain.formMain_UpdateStatus(3, "Device already in list.  Re-enter field 1" + Environment.NewLine);
                         return;
                     }
                     // A duplicate camera name is only logged; the row is still added.
-                    if (_column2Unique && cam.ToUpper().Equals(deviceName.ToUpper()))
+                    if (_column2Unique && dev.ToUpper().Equals(deviceName.ToUpper()))
                     {
-                        FormMain.formMain_UpdateStatus(3, "Milestone camera '" + cam + "' already in list.  Note - Duplicate Camera Name" + Environment.NewLine);
+                        FormMain.formMain_UpdateStatus(3, "Milestone camera '" + dev + "' already in list.  Note - Duplicate Camera Name" + Environment.NewLine);
                     }
-                    // Off by default; when on, compares the device text of existing rows with the
-                    // new guid.
-                    if (_column3Unique && dev.ToUpper().Equals(guidString.ToUpper()))
+                    // Off by default; when on, compares the guid of existing rows with the new one.
+                    if (_column3Unique && guid.ToUpper().Equals(guidString.ToUpper()))
                     {
                         FormMain.formMain_UpdateStatus(3, "Description already in list.  Re-enter field 3" + Environment.NewLine);
                         return;
@@ -477,7 +475,7 @@ namespace MXPBridge
                             string dbMillsec = (i < guidLen) ? debounceMillsecAy[i] : "?";
                             string dbEventNum = (i < guidLen) ? debounceEventNumAy[i] : "?";
                             procStep = "37.i=" + i + ".len=" + cellSchedData.Length;
-                            string[] schedGuid = cellSchedData[i].Split(FormMain._guidSeparator);
+                            string[] schedGuid = (i < cellSchedData.Length) ? cellSchedData[i].Split(FormMain._guidSeparator) : new string[] { iniFileMX._DEVMAPCOLDBSCHD_rowDflt, "" };
                             int schedRowIdx = -1;
                             procStep = "38";
                             // Scans from the first schedule line for one whose guid matches this
@@ -493,7 +491,7 @@ namespace MXPBridge
                             if (schedGuid.Length > 1 && schedGuid[1] != guid && schedGuid[1] != FormMain._defualtGuid)
                             {
                                 procStep = "41";
-                                schedGuid = cellSchedData[i].Split(FormMain._guidSeparator);
+                                schedGuid = (i < cellSchedData.Length) ? cellSchedData[i].Split(FormMain._guidSeparator) : new string[] { iniFileMX._DEVMAPCOLDBSCHD_rowDflt };
                                 FormMain.formMain_UpdateStatus(3, "Warning, ini / schedule mismatch: (Contact your software provider for support)");
                                 FormMain.formMain_UpdateStatus(3, "Warning, ini / schedule mismatch: " + (schedGuid.Length > 1 ? schedGuid[1] : "Len<2") + " != " + guid);
                             }
@@ -545,6 +543,10 @@ namespace MXPBridge
                     if (rowIdx < 0 || rowIdx == i)
                     {
                         mxpbListGridStruct row = dataGridViewNames[i];
+                        if (string.IsNullOrEmpty(row.debounceSchedData))
+                        {
+                            continue;
+                        }
 
                         string daySchedData = "";
                         DateTime now = DateTime.Now;
