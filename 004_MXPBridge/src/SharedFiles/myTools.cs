@@ -134,7 +134,7 @@ namespace SharedFiles
             foreach (char c in charAy)
             {
                 if (returnStr.Length > 0) returnStr += ",";
-                returnStr += (new String(c,1));
+                returnStr += ((int)c).ToString();
             }
             return returnStr;
         }
