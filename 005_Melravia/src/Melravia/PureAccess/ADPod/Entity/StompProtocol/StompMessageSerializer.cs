@@ -43,9 +43,9 @@ namespace Melravia.PureAccess.ADPod.Entity.StompProtocol
             // Headers end at the first empty line, or at the end of the string.
             while (!String.IsNullOrEmpty(nextLine))
             {
-                // Lines whose value contains a colon split into more than two parts and are
-                // dropped, as are lines with no colon; a repeated key keeps its last value.
-                string[] pair = nextLine.Split(':');
+                // Each line is split at its first colon; lines with no colon are dropped, and a
+                // repeated key keeps its last value.
+                string[] pair = nextLine.Split(new[] { ':' }, 2);
                 if (pair.Length == 2)
                 {
                     dictionary[pair[0].Trim()] = pair[1].Trim();
