@@ -81,9 +81,9 @@ namespace Melravia.PureAccess.ADPod.Service.PureAccess
         }
 
 		/// <summary>
-		/// Requests pages until one comes back shorter than maxItemsPerPage; a final page that is
-		/// exactly full costs one extra request that returns an empty list. When ids are given,
-		/// each request carries only that page's slice of them.
+		/// Requests pages until one comes back shorter than maxItemsPerPage; without ids, a final page
+		/// that is exactly full costs one extra request that returns an empty list. When ids are given,
+		/// each request carries only that page's slice of them and paging stops once they run out.
 		/// </summary>
 		private List<T> GetPagedItems<T>(long tenantId, int maxItemsPerPage, List<long> ids, Func<long, int, List<long>, IRestResponse> request)
         {
@@ -108,7 +108,8 @@ namespace Melravia.PureAccess.ADPod.Service.PureAccess
                 // A null or "null" response body deserializes to null and the Count check below
                 // would then throw.
                 var pagedItems = JsonConvert.DeserializeObject<List<T>>(response.Content);
-                hasMore = pagedItems.Count == maxItemsPerPage;
+                hasMore = pagedItems.Count == maxItemsPerPage
+                          && (ids == null || ids.Count == 0 || skip + maxItemsPerPage < ids.Count);
 
                 result.AddRange(pagedItems);
                 pageToGet++;
