@@ -847,11 +847,11 @@ namespace PANRServ
                             AccessPtList.Add(new AccessPt(accessPoint.DeviceType.ToString(), accessPoint.MacAddress ?? "null", accessPoint.OpenStatus ?? "null",
                                 accessPoint.LockStatus ?? "null", accessPoint.IsConnected, accessPoint.Name ?? "null", accessPoint.Id, ""));
 
-                            // OpenStatus and LockStatus are used directly here, so a null status
-                            // throws and the reply becomes "<?>|".
+                            // A null OpenStatus or LockStatus is written as "null", as in
+                            // AccessPtList.
                             stringBuilder.Append("<" + dttodaydate + "><" + dttodaytime + "><DOORSTATUS><" +
-                                accessPoint.Name + "><" + accessPoint.OpenStatus.ToUpper() + "><" +
-                                LockedToNormal(accessPoint.LockStatus.ToUpper()) + "><AREA><COMMON>|");
+                                accessPoint.Name + "><" + (accessPoint.OpenStatus ?? "null").ToUpper() + "><" +
+                                LockedToNormal((accessPoint.LockStatus ?? "null").ToUpper()) + "><AREA><COMMON>|");
                         }
                     } // lock (_AccessPtListLock)
 
@@ -924,8 +924,8 @@ namespace PANRServ
                     if (accessPoint != null)
                     {
                         stringBuilder.Append(sendDttm + "<DOORSTATUS><" +
-                            accessPoint.Name + "><" + accessPoint.OpenStatus.ToUpper() + "><" +
-                            LockedToNormal(accessPoint.LockStatus.ToUpper()) + "><AREA><COMMON>|");
+                            accessPoint.Name + "><" + (accessPoint.OpenStatus ?? "null").ToUpper() + "><" +
+                            LockedToNormal((accessPoint.LockStatus ?? "null").ToUpper()) + "><AREA><COMMON>|");
                     }
                     else
                     {           // access point = NULL ..
