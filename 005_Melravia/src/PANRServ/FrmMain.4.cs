@@ -153,7 +153,6 @@ namespace PANRServ
                 LogUtil.Error( exc.Message, exc );
                 UpdateStatLine( 3, "Exception: " + exc.Message );
             };
-            var str = File.ReadAllText(filenameToUse);
 
             for( int i=0; i<dataGridViewTimezoneMap.Rows.Count; i++ )
             {
