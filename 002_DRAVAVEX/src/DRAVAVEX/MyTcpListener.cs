@@ -733,6 +733,11 @@ namespace DRAVAVEX {
                 string drmode = tmp[7];
 
                 DRAVAVEX.Plugin.DoorItem door = _system.ConfigurationManager.LookupItem<DoorItem>(phyCtrlName);
+                if (door == null)
+                {
+                    LogFile.ACUtil_Log(3, "chngDrStFromMX", "[#3] " + phyCtrlName + " not found as a door item.");
+                    return;
+                }
                 char isOpen = 'F';
                 char isLocked = 'F';
 
