@@ -57,14 +57,14 @@ namespace MXPBridge
 
         /// <summary>
         /// Each byte is cast to one char with no decoding; returns the number stored, which is less
-        /// than count if the stream ends.
+        /// than count if the stream ends or the buffer is full.
         /// </summary>
         public int ReadBlock(char[] buffer, int index, int count)
         {
             var index_ = -1;
             try
             {
-                while (++index_ < count)
+                while (++index_ < count && index + index_ < buffer.Length)
                 {
                     buffer[index + index_] = (char)ReadByte();
                 }
