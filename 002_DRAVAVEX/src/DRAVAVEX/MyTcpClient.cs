@@ -385,8 +385,11 @@ namespace DRAVAVEX.Plugin
                         }
                     }
                 }
-                parsedData[parseAyLen] = cellContents;
-                countFilled = parseAyLen + 1;
+                if (plusPos >= 0)
+                {
+                    parsedData[parseAyLen] = cellContents;
+                    countFilled = parseAyLen + 1;
+                }
             }
 
             return parsedData;
