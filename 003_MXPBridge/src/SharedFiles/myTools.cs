@@ -119,7 +119,7 @@ namespace SharedFiles
         }
 
         /// <summary>
-        /// Joins the characters themselves with commas, so "ab" gives "a,b", not their codes.
+        /// Joins the characters' codes with commas, so "ab" gives "97,98", as strOfIntToStr reads them.
         /// </summary>
         public static string strToStrOfInt(string stringForReturnStringOfIntsSepByComma)
         {
@@ -128,7 +128,7 @@ namespace SharedFiles
             foreach (char ch in chAy)
             {
                 if (retVal.Length > 0) retVal += ",";
-                retVal += new string(ch, 1);
+                retVal += ((int)ch).ToString();
             }
             return retVal;
         }
