@@ -136,10 +136,10 @@ namespace SharedFiles
                     if (fi.Name.Length >= (fileName.Length + 1 + 10))
                     {
                         foundFileDate = fi.Name.Substring(fileName.Length + 1, 10);
-                        logFileYear = strToInt("1" + foundFileDate.Substring(0, 4), 11900) - 10000;
-                        logFileMonth = strToInt("1" + foundFileDate.Substring(5, 2), 101) - 100;
-                        logFileDay = strToInt("1" + foundFileDate.Substring(8, 2), 101) - 100;
-                        fileDate = new DateTime(logFileYear, logFileMonth, logFileDay);
+                        logFileYear = strToInt("1" + foundFileDate.Substring(0, 4), 10000) - 10000;
+                        logFileMonth = strToInt("1" + foundFileDate.Substring(5, 2), 100) - 100;
+                        logFileDay = strToInt("1" + foundFileDate.Substring(8, 2), 100) - 100;
+                        fileDate = (logFileYear > 0 && logFileMonth > 0 && logFileDay > 0) ? new DateTime(logFileYear, logFileMonth, logFileDay) : DateTime.MaxValue;
                         
                         // Not deleting Todays log file (just because  srvrLogDaysToKeep  set to 0 (zero))
                         n = System.DateTime.Now;
@@ -218,7 +218,7 @@ namespace SharedFiles
             foreach (char ch in chAry)
             {
                 if (rtnStr.Length > 0) rtnStr += ",";
-                rtnStr += new String(ch, 1);
+                rtnStr += ((int)ch).ToString();
             }
             return rtnStr;
         }
