@@ -158,13 +158,12 @@ namespace MXPBridgeSrvc {
           // considered. For example, "mxpb-2015-05-21.log" is 19 characters long.
           if (fInfo.Name.Length == fileName.Length + "-2015-05-21.log".Length) {
             string ymdh = fInfo.Name.Substring(fileName.Length + 1, 10);
-            // A leading "1" is added so that a parse failure returns a default that yields year
-            // 1900, or month and day 1, instead of throwing. A non-digit date field therefore
-            // gives an old date, and the file gets deleted.
-            year = strToInt("1" + ymdh.Substring(0, 4), 11900) - 10000; // always 4 digits
-            month = strToInt("1" + ymdh.Substring(5, 2), 101) - 100; // 2 digits
-            day = strToInt("1" + ymdh.Substring(8, 2), 101) - 100; // 2 digits
-            DateTime fiDate = new DateTime(year, month, day);
+            // A leading "1" is added so that a parse failure returns a default that yields 0
+            // instead of throwing. A non-digit date field therefore gives no date, and the file is kept.
+            year = strToInt("1" + ymdh.Substring(0, 4), 10000) - 10000; // always 4 digits
+            month = strToInt("1" + ymdh.Substring(5, 2), 100) - 100; // 2 digits
+            day = strToInt("1" + ymdh.Substring(8, 2), 100) - 100; // 2 digits
+            DateTime fiDate = (year > 0 && month > 0 && day > 0) ? new DateTime(year, month, day) : DateTime.MaxValue;
             DateTime today = DateTime.Now;
             today = new DateTime(today.Year, today.Month, today.Day);
             // The comparison is against midnight today. With 7 days to keep, a file dated the 1st
