@@ -191,17 +191,29 @@ namespace Tests.MXPBridge
                 try
                 {
                     Assert.NotNull(msgCommunication._this);
-                    long at = MessagesLength();
-                    var ev = new VideoOS.Platform.Data.AnalyticsEvent();
-                    ev.EventHeader = new VideoOS.Platform.Data.EventHeader
+                    Action indicate = () =>
                     {
-                        ID = Guid.NewGuid(), Type = "Analytics", Timestamp = DateTime.Now, Message = "Loitering seen", Name = "Loitering",
-                        Source = new VideoOS.Platform.Data.EventSource { Name = "MXPBridge_Device_~101_~Loitering" }
+                        var ev = new VideoOS.Platform.Data.AnalyticsEvent();
+                        ev.EventHeader = new VideoOS.Platform.Data.EventHeader
+                        {
+                            ID = Guid.NewGuid(), Type = "Analytics", Timestamp = DateTime.Now, Message = "Loitering seen", Name = "Loitering",
+                            Source = new VideoOS.Platform.Data.EventSource { Name = "MXPBridge_Device_~101_~Loitering" }
+                        };
+                        VideoOS.Platform.EnvironmentManager.Instance.SendMessage(
+                            new VideoOS.Platform.Messaging.Message(VideoOS.Platform.Messaging.MessageId.Server.NewEventCommand) { Data = ev });
                     };
-                    VideoOS.Platform.EnvironmentManager.Instance.SendMessage(
-                        new VideoOS.Platform.Messaging.Message(VideoOS.Platform.Messaging.MessageId.Server.NewEventCommand) { Data = ev });
+                    long at = MessagesLength();
+                    indicate();
                     Assert.True(WaitFor(() => MessagesSince(at).Contains("Server.NewAlarmCommand\t-\tMX_Bridge Analytics - Loitering\t" + Camera + " * MX_Bridge Analytics - Loitering * Loitering * EventRecord"), 15),
                         "no alarm from the indication; messages:\n" + MessagesSince(at) + "\nlog:\n" + Log(f));
+
+                    // Six queued at once all go out, though a pass sends at most four (the default).
+                    at = MessagesLength();
+                    lock (msgCommunication._msgCommLock)
+                        for (int i = 0; i < 6; i++) { Thread.Sleep(20); indicate(); }
+                    WaitFor(() => Count(MessagesSince(at), "Server.NewAlarmCommand") >= 6, 15);
+                    Thread.Sleep(1000);
+                    Assert.Equal(6, Count(MessagesSince(at), "Server.NewAlarmCommand"));
                 }
                 finally
                 {
