@@ -16,7 +16,8 @@ namespace Tests.MXPBridge
     public class MelraviaDoorCommandTests
     {
         // A listener in PANRServ's place that answers each message on its connection up to <ACK>|,
-        // as PANRServ's Basic Input does, and keeps each as "<connection> <message>".
+        // as PANRServ's Basic Input does, and keeps each as "<connection> <message>". The all-doors
+        // reply comes in two writes, split inside the door's name.
         static TcpListener FakePanrServ(List<string> received)
         {
             return Fake((n, bridge) =>
@@ -26,9 +27,16 @@ namespace Tests.MXPBridge
                 for (string line; (line = reader.ReadLine()) != null;)
                 {
                     lock (received) received.Add((n + 1) + " " + line);
-                    writer.Write(line.Contains("<QUERY><DOORS><Garage>")
-                        ? "<12/14/26><0:0:0><LOGON ACCEPTED>||<12/14/26><0:0:0><DOORSTATUS><Garage><CLOSED><LOCKDOWN><AREA><COMMON>|<END IDFILE>|<ACK>|"
-                        : "<ACK>|");
+                    if (line.Contains("<QUERY><ALL DOORS>"))
+                    {
+                        writer.Write("<12/14/26><0:0:0><LOGON ACCEPTED>||<12/14/26><0:0:0><DOORSTATUS><Gar");
+                        Thread.Sleep(300);
+                        writer.Write("age><CLOSED><LOCKDOWN><AREA><COMMON>|<END DOORSTATUS>|<ACK>|");
+                    }
+                    else
+                        writer.Write(line.Contains("<QUERY><DOORS><Garage>")
+                            ? "<12/14/26><0:0:0><LOGON ACCEPTED>||<12/14/26><0:0:0><DOORSTATUS><Garage><CLOSED><LOCKDOWN><AREA><COMMON>|<END IDFILE>|<ACK>|"
+                            : "<ACK>|");
                 }
             });
         }
@@ -48,8 +56,22 @@ namespace Tests.MXPBridge
                 doorSrc door = melravia.ACGetDoor("Garage", true);
                 Assert.Equal(new[] { "1 <LOGON><mx><mxpass>|<LOCKDOWN><Garage>|", "2 <LOGON><mx><mxpass>|<QUERY><DOORS><Garage>|" }, received);
                 Assert.Equal("Garage Area", door.doorName);
+                string names = string.Join(",", melravia.ACGetDoors(true).Select(d => d.doorName));
+                Assert.True(names == "Garage Area", "all doors: " + names.Replace("\0", "\\0"));
             }
             finally { panrServ.Stop(); }
+        }
+
+        // A connect that fails after one that worked reports the failure.
+        [Fact]
+        public void ConnectToAStoppedPeerFailsAfterAnEarlierSuccess()
+        {
+            TcpListener panrServ = FakePanrServ(new List<string>());
+            int port = PortOf(panrServ);
+            var client = new MyTcpClient(new XRelay());
+            Assert.True(client.Connect("127.0.0.1", port, false, 5));
+            panrServ.Stop();
+            Assert.False(client.Connect("127.0.0.1", port, false, 5));
         }
 
         // Behind the licence check (BridgeWindow), in mode 2: two door commands the plug-in writes
