@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using MXPBridge;
 using Xunit;
@@ -29,7 +30,7 @@ namespace Tests.MXPBridge
             ini["alarmEmails"] = new[] { "STRING", "alice@example.test" };
             ini["alarmSends"] = new[] { "STRING", "true" };
             List<string> users = null, rowIds = null, states = null;
-            int timers = 0;
+            int timers = 0, bobs = 0;
             string[] alarmIds = new string[2];
             Run(ini, formMain =>
             {
@@ -59,6 +60,11 @@ namespace Tests.MXPBridge
                     states = alarmRows.Select(r => r.Cells[6].Value + "").ToList();
                     return 0;
                 });
+                // A users file with a run of sibling groups loads at once, each user once.
+                var doc = new System.Xml.XmlDocument();
+                doc.LoadXml("<Root>" + string.Concat(Enumerable.Repeat("<Group/>", 24)) + "<USERITEM><User DomainAccountName=\"bob\"/></USERITEM></Root>");
+                Assert.True(Task.Run(() => Ui(formMain, () => { formMain.traverseForNewUsers_addToUserGrid(doc.DocumentElement); return 0; })).Wait(10000), "loading the users hangs");
+                bobs = Ui(formMain, () => usersGrid.Rows.Cast<DataGridViewRow>().Count(r => (string)r.Cells[0].Value == "bob"));
             }, alarmReminders: true);
 
             // The ini's users, DEFAULT USER first, and no new-row line.
@@ -67,6 +73,7 @@ namespace Tests.MXPBridge
             Assert.Equal(alarmIds, rowIds);
             // In progress (state 4) reached the second alarm's row, picked by its reminder.
             Assert.Equal(new[] { "1", "4" }, states);
+            Assert.Equal(1, bobs);
         }
     }
 }
