@@ -68,7 +68,7 @@ namespace Tests.DRAVAVEX
                                 if (line == "<reqDoors>|")
                                     writer.WriteLine("<xPro.start><Site" + t + "Site" + t + "Front Area" + t + "Front Area" + t + "Front" + t + "Front" + t + "CLOSED" + t + "NORMAL><xPro.stop>|");
                                 if (line == "<reqUsers>|")
-                                    writer.WriteLine("<xPro.start.reqUsers><xPro.stop>|");
+                                    writer.WriteLine("<xPro.start.reqUsers><7`Ann`Lee><8`Bob`Ray`><xPro.stop>|");
                             }
                         }
                 }
@@ -106,6 +106,8 @@ namespace Tests.DRAVAVEX
             {
                 Assert.Equal("DOES_TestDeny", AskPortIn(port + 1));
                 Until(() => lastServerState().Contains("ServerConnected"), "not online: " + lastServerState());
+                // All the bridge's holders were loaded, also past one without a picture field.
+                Assert.Equal("7: Lee, Ann; 8: Ray, Bob", system.CredentialHolderManager.SearchCredentialHolders("", 10).ToString());
 
                 system.ConnectionManager.Disconnect();
                 Assert.Contains("ServerConnectionFailed", lastServerState());
