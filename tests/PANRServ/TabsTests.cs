@@ -140,11 +140,14 @@ namespace PANRServTests
             string Dated(int daysAgo) => Path.Combine(dir, "PANRServ-" + DateTime.Now.AddDays(-daysAgo).ToString("yyyy-MM-dd") + ".log");
             File.WriteAllText(Dated(9), "old");
             File.WriteAllText(Dated(5), "recent");
+            string undated = Path.Combine(dir, "PANRServ-backup-old.log");   // no date where the date goes
+            File.WriteAllText(undated, "kept");
             var form = Start();
             typeof(FrmMain).Assembly.GetType("MXPBridgeSrvc.RemoveOldLogFiles").GetField("_currentLogFileName").SetValue(null, "");   // the day's first line
             form.UpdateStatLine(2, "first line");
             Assert.False(File.Exists(Dated(9)));
             Assert.True(File.Exists(Dated(5)));
+            Assert.True(File.Exists(undated));
         }
 
         // The Log maximum size box holds up to 32767 characters: more is cut to 32767, less than 1
