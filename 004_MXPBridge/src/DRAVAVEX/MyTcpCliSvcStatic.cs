@@ -103,32 +103,32 @@ namespace DRAVAVEX {
     public static string[] serverMessage_Split(string serverMessage, ref int countFilled) {
       countFilled = 0;
       string[] returnArray = new string[MAX_reqData];
-      int lt = -2;
-      int gt = -1;
-      int kkk = 0;
-      for (int tl = 0, ii = 0; ii < returnArray.Length && (kkk > -1 && tl > -1); ii++) {
-        string h = "";
-        string hh = "";
-        kkk = serverMessage.Substring(gt + 1).IndexOf("<");
-        tl = -1;
-        if (kkk >= 0) {
-          lt = kkk + gt + 1;
-          tl = serverMessage.Substring(lt + 1).IndexOf(">");
-          if (tl >= 0) {
-            gt = tl + lt + 1;
-            h = serverMessage.Substring(lt + 1, -1 + gt - lt);
+      int ltPos = -2;
+      int gtPos = -1;
+      int nextLt = 0;
+      for (int nextGt = 0, slot = 0; slot < returnArray.Length && (nextLt > -1 && nextGt > -1); slot++) {
+        string group = "";
+        string cell = "";
+        nextLt = serverMessage.Substring(gtPos + 1).IndexOf("<");
+        nextGt = -1;
+        if (nextLt >= 0) {
+          ltPos = nextLt + gtPos + 1;
+          nextGt = serverMessage.Substring(ltPos + 1).IndexOf(">");
+          if (nextGt >= 0) {
+            gtPos = nextGt + ltPos + 1;
+            group = serverMessage.Substring(ltPos + 1, -1 + gtPos - ltPos);
           }
           else {
-            h = serverMessage.Substring(lt + 1);
+            group = serverMessage.Substring(ltPos + 1);
           }
-          if (h.Length > 0) {
-            if (hh.Length > 0) { hh = hh + " " + h; }
-            else { hh += h; }
+          if (group.Length > 0) {
+            if (cell.Length > 0) { cell = cell + " " + group; }
+            else { cell += group; }
           }
         }
-        if (kkk >= 0) {
-          returnArray[ii] = hh;
-          countFilled = ii + 1;
+        if (nextLt >= 0) {
+          returnArray[slot] = cell;
+          countFilled = slot + 1;
         }
       }
       return returnArray;
