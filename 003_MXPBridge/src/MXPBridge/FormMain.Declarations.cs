@@ -514,7 +514,7 @@ namespace MXPBridge
         /// </summary>
         private void comboBoxSendUserIDAsTest_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string[] items = comboBoxSendUserIDAsTest.Text.Split((char)'~');
+            string[] items = comboBoxSendUserIDAsTest.Text.Split('~');
             if (MXPBridge.ACM.Melravia_AC._USEOLDINITALS4idInitials)
             {
                 _comboBoxSendUserIDAsTest_Text = items[0];
@@ -527,7 +527,7 @@ namespace MXPBridge
 
         private void comboBoxSendUserIDAsTest_TextChanged(object sender, EventArgs e)
         {
-            string[] items = comboBoxSendUserIDAsTest.Text.Split((char)'~');
+            string[] items = comboBoxSendUserIDAsTest.Text.Split('~');
             if (MXPBridge.ACM.Melravia_AC._USEOLDINITALS4idInitials)
             {
                 _comboBoxSendUserIDAsTest_Text = items[0];

@@ -53,7 +53,7 @@ namespace MXPBridge
                      // The shortest resend constant is divided by 60 before it is compared with
                      // minutes. Any interval below that is forced to 0 and written back into the
                      // cell, so the grid and the returned string agree.
-                     if (cellIntervalMinutes < ((float)(EmailTimer._SHORTEST_RESEND_MINUTES_ALLOWED) / ((float)60.0f)))
+                     if (cellIntervalMinutes < ((float)(EmailTimer._SHORTEST_RESEND_MINUTES_ALLOWED) / 60.0f))
                      {
                         cellIntervalMinutes = 0.0f;
                         row.Cells[fieldNumZeroBase].Value = cellIntervalMinutes.ToString();

@@ -385,8 +385,8 @@ namespace MXPBridge
                 int colFourW = (int)((dataGridW - colOneW - dataColumsW) * 0.08);
                 int colFiveW = (int)((dataGridW - colOneW - dataColumsW) * 0.11);
                 int colSixW = (int)((dataGridW - colOneW - dataColumsW) * 0.10);
-                int colSevenW = (int)40;
-                int colEightW = (int)68;
+                int colSevenW = 40;
+                int colEightW = 68;
                 int colNinW = (int)((dataGridW - colOneW - dataColumsW) * 0.11);
 
                 DataGridViewTextBoxColumn cellCol = null;
