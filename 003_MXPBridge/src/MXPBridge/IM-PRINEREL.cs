@@ -52,8 +52,8 @@ namespace MXPBridge
         public int scheduleRow;
 
         /// <summary>
-        /// Equals changes the entry as a side effect, and because this is a struct the changes land
-        /// only on the copy it is called on. newId must be a string, or the cast throws.
+        /// Equals changes the entry as a side effect; called on an array element, as msgCommunication
+        /// does, it changes that element. newId must be a string, or the cast throws.
         /// </summary>
         override public bool Equals(object newId)
             {

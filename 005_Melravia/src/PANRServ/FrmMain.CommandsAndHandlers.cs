@@ -170,8 +170,8 @@ namespace PANRServ
 					{
 						pureAccessFacade = objectCreator.Create<IPureAccessFacade>();
 					}
-					// Whatever the REST response says, the host receives ACK. Only an exception
-					// turns the reply into "<?>|".
+					// A failed REST response makes the DAO throw, so, like any other exception,
+					// it turns the reply into "<?>|".
 					pureAccessFacade.Admit(doorId);
 
 					return "<ACK>|";
