@@ -77,7 +77,7 @@ namespace Tests.MXPBridge
             });
         }
 
-        // Job 1: rows added by Refresh Milestone Cameras (here at start, from the site) get their
+        // Rows added by Refresh Milestone Cameras (here at start, from the site) get their
         // schedule On state, so an analytics line for such a camera reaches the VMS at once.
         [Fact]
         public void ModeOneLineForARefreshedCameraReachesTheVmsRightAfterStart()
@@ -93,7 +93,7 @@ namespace Tests.MXPBridge
             });
         }
 
-        // Job 2: Stop then Start on the form listens on the local port again.
+        // Stop then Start on the form listens on the local port again.
         [Fact]
         public void ModeOneStopThenStartListensAgain()
         {
@@ -109,7 +109,7 @@ namespace Tests.MXPBridge
             });
         }
 
-        // Job 3: PREPOS for an unmapped camera moves none, also right after a mapped one moved.
+        // PREPOS for an unmapped camera moves none, also right after a mapped one moved.
         [Fact]
         public void ModeThreePreposMovesOnlyAMappedCamera()
         {
@@ -131,7 +131,7 @@ namespace Tests.MXPBridge
             });
         }
 
-        // Job 4: ZK polling (the ZK-source box) goes on past ten polls of a keep-alive HTTP server.
+        // ZK polling (the ZK-source box) goes on past ten polls of a keep-alive HTTP server.
         [Fact]
         public void ModeOneZkPollingKeepsPolling()
         {
@@ -178,7 +178,7 @@ namespace Tests.MXPBridge
             }
         }
 
-        // Job 5: with analyMode "Event server", a new-event indication for a mapped device is
+        // With analyMode "Event server", a new-event indication for a mapped device is
         // received by msgCommunication and goes out as the bridge's alarm.
         [Fact]
         public void ModeOneEventServerIndicationGoesOutAsTheBridgesAlarm()

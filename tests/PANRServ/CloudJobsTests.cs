@@ -209,7 +209,7 @@ namespace PANRServTests
 
         public CloudJobsTests(PanrServAgainstStandIn panrServ) { this.panrServ = panrServ; }
 
-        // Job 1: a door command and a typed alert come from the cloud's websocket, subscribed with
+        // A door command and a typed alert come from the cloud's websocket, subscribed with
         // the tenant fetched from the cloud, and go out as tagged lines; the NORMAL RESET follows the
         // ADMIT after the saved 4 seconds (not the default 3).
         [Fact]
@@ -226,7 +226,7 @@ namespace PANRServTests
             panrServ.Output(@"<TAMPER><Garage>\|");
         }
 
-        // Job 1 after the cloud was away: the websocket session runs again (a failed connect waits the
+        // After the cloud was away: the websocket session runs again (a failed connect waits the
         // code's 30 s first), the tenant, unknown as before a first fetch and not to be had while the
         // cloud is down, is fetched again, and the events and the lock reset flow as before.
         [Fact]
@@ -243,7 +243,7 @@ namespace PANRServTests
             panrServ.Output(@"<ADMIT><Main><Remote Unlock>[^|]*\|.*<NORMAL( RESET)?><Main><>\|", from);
         }
 
-        // Job 2: MXPBridge's queries and door commands, answered from the cloud. The ADMIT comes
+        // MXPBridge's queries and door commands, answered from the cloud. The ADMIT comes
         // before any door query, so the door is not yet in PANRServ's door cache.
         [Fact]
         public void Basic_input_queries_and_commands_are_answered_from_the_cloud()
@@ -257,7 +257,7 @@ namespace PANRServTests
             Assert.True(File.Exists(Path.Combine(panrServ.ImageDir, "86.jpg")));
         }
 
-        // Job 2, ALL USERWITHIMAGE: it fetches from the cloud only the users whose photo is not yet in
+        // ALL USERWITHIMAGE: it fetches from the cloud only the users whose photo is not yet in
         // the image folder, and answers with their records.
         [Fact]
         public void All_users_with_image_fetches_only_the_missing_photos()
