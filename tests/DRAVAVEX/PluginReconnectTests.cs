@@ -112,6 +112,17 @@ namespace Tests.DRAVAVEX
                 system.ConnectionManager.Disconnect();
                 Assert.Contains("ServerConnectionFailed", lastServerState());
 
+                // Connected to a port where no bridge listens, the server stays offline.
+                var nobody = new TcpListener(IPAddress.Loopback, 0);
+                nobody.Start();
+                string nobodyPort = ((IPEndPoint)nobody.LocalEndpoint).Port.ToString();
+                nobody.Stop();
+                system.SetProperties(new[] { new ACProperty("Address", "127.0.0.1"), new ACProperty("Port", nobodyPort) });
+                system.ConnectionManager.Connect();
+                Thread.Sleep(3000);
+                Assert.Contains("ServerConnectionFailed", lastServerState());
+                system.ConnectionManager.Disconnect();
+
                 system.SetProperties(properties);
                 system.ConnectionManager.Connect();
                 Assert.Equal("DOESNT_TestDeny", AskPortIn(port + 1));

@@ -255,8 +255,8 @@ namespace DRAVAVEX.Managers
                     }
 
                     // The connect mode decides which state performs the server-online work. In the
-                    // new mode it runs in the Connecting case. Otherwise it runs in the Connected
-                    // case. The two blocks are identical, so any change must be made in both.
+                    // new mode it runs in the Connecting case, once the connect has succeeded.
+                    // Otherwise it runs in the Connected case. The two blocks are identical, so any change must be made in both.
                     bool doIncomingEventsLoop = MXSHARE.FOR_ACM.isNew_PLUGINCONNECTMODE( MXSHARE.FOR_ACM._CUSTOM_CONNECTMODE );
                     switch ( newState )
                     {
@@ -270,7 +270,7 @@ namespace DRAVAVEX.Managers
                             // "Initially NotConnected" log stays informational rather than an
                             // error.
                             _Connected_DoOnce = true;
-                            if ( doIncomingEventsLoop )
+                            if ( doIncomingEventsLoop && IsConnected )
                             {
                                 ServerItem si = _system.ConfigurationManager.LookupItem<ServerItem>(_system.ConfigurationManager._serverId);
                                 if ( ! si.Connected )
@@ -339,8 +339,7 @@ namespace DRAVAVEX.Managers
                             ChangeState( ConnectionState.Disconnected );
                             break;
                         // Door controllers are switched off before the client is closed. Returning
-                        // here ends the thread, but the thread reference on MyTcpClient is left
-                        // set.
+                        // here ends the thread, whose reference Disconnect(true) has cleared.
                         case ConnectionState.Shutdown:
                             _system.ConfigurationManager.updtDoorControllers( false );
                             LogFile.ACUtil_Log(4,"MXPBridgeConnectionManager",
