@@ -74,6 +74,10 @@ namespace Tests.MXPBridge
             }
             finally { panrServ.Stop(); }
             Assert.Equal(new Size(40, 30), pictureSize);
+            // The service's stream form of the same photo.
+            using (Stream stream = new WCFServer.mxWcfServer().mxImageStreamFromFile(Path.Combine(images, "86.jpg")))
+            using (var picture = Image.FromStream(stream))
+                Assert.Equal(new Size(40, 30), picture.Size);
             Assert.Contains("`Hanna`Holder`" + Path.Combine(images, "86.jpg") + "`", reply);
             try { Directory.Delete(images, true); } catch (IOException) { }
         }

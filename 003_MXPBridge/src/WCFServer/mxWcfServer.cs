@@ -206,13 +206,12 @@ namespace WCFServer
         // or the option to transfer stream over to plugin
         public Stream mxImageStreamFromFile(string imagePathAndFileName)
         {
-            Image image = Image.FromFile(imagePathAndFileName);
-            using (MemoryStream memoryStream = new MemoryStream())
+            using (Image image = Image.FromFile(imagePathAndFileName))
             {
-                // Create an xml serializer
-                System.Xml.Serialization.XmlSerializer xmlSerializer = new System.Xml.Serialization.XmlSerializer(image.GetType());
-                // Serialize the image to the stream
-                xmlSerializer.Serialize(memoryStream, image);
+                // The stream is the caller's to read and close.
+                MemoryStream memoryStream = new MemoryStream();
+                // Save the image to the stream in its own format
+                image.Save(memoryStream, image.RawFormat);
                 // Ensure the memory stream points to the start of the data
                 memoryStream.Position = 0;
                 return memoryStream;
