@@ -42,7 +42,7 @@ namespace MXPBridge.Service
             // 
             this.serviceInstaller1.DisplayName = "MELRAVIA_IM-ACX_Service";
             this.serviceInstaller1.Description = "MELRAVIA_IM-ACX - integration with Milestone XProtect";
-            this.serviceInstaller1.ServiceName = "MELRAVIA_IM-ACX_Service";
+            this.serviceInstaller1.ServiceName = "MELRAVIA_IM-ACXService";
             this.serviceInstaller1.StartType = System.ServiceProcess.ServiceStartMode.Automatic;
             this.serviceInstaller1.AfterInstall += new System.Configuration.Install.InstallEventHandler(this.serviceInstaller1_AfterInstall);
             // 
