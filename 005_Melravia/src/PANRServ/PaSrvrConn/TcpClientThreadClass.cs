@@ -437,20 +437,24 @@ namespace PANRServ.PaSrvrConn {
                     while (!FrmMain._appClosing || _allowWebsocketToRun)
                     {
                         if (_messageForOutputPort != null)
+                        lock (_wsOnMessageLock)
                         {
+                            string errMessage = "";
                             if (!IsTcpClientConnected())
                             {
-                                string errMessage = "";
                                 Connect(ipAddress, port, out errMessage);
                             }
 
-                            // Sends a queued test message. If Connect failed just above,
-                            // _streamWriter is null and this throws into the outer catch, which
-                            // ends the session.
-                            this._streamWriter.Write(_messageForOutputPort);
-                            this._streamWriter.Flush();
-                            FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 3, "Outgoing TEST MESSAGE: " + _messageForOutputPort);
-                            // Cleared after sending, so each test message goes out once.
+                            // Sends a queued test message. When Connect failed just above, the
+                            // message is dropped and the failure shown on the status line.
+                            if (IsTcpClientConnected())
+                            {
+                                this._streamWriter.Write(_messageForOutputPort);
+                                this._streamWriter.Flush();
+                                FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 3, "Outgoing TEST MESSAGE: " + _messageForOutputPort);
+                            }
+                            else FrmMain.PanrServForm.Invoke(FrmMain.PanrServForm.UpdateStatusLine, 1, "TEST MESSAGE not sent: " + errMessage);
+                            // Cleared after each try, so each test message is tried once.
                             _messageForOutputPort = null;
                         }
 
@@ -494,7 +498,9 @@ namespace PANRServ.PaSrvrConn {
 
                         // Sends each delayed lock-reset whose time has come. After a removal the
                         // scan restarts at index 0, so sending can never skip an item. An item is
-                        // only removed after a successful write.
+                        // only removed after a successful write. The websocket's handlers add to
+                        // the list and write under the same lock.
+                        lock (_wsOnMessageLock)
                         for (int i = 0; i < MessageToSendAtList.Count; i++)
                         {
                             try
