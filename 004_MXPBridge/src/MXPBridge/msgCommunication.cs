@@ -301,9 +301,8 @@ namespace MXPBridge
                                     if (doLog(4)) { this.logWhole_msgCommEventAy(); }
 
                                     // An alarm is raised only when count equals
-                                    // dbOnlyDoEventOnNum. count is not incremented anywhere in
-                                    // this class, so a repeat fires again only while count already
-                                    // equals that number.
+                                    // dbOnlyDoEventOnNum. Equals above has already counted this
+                                    // repeat, or restarted the count at 1 after an expired window.
                                     if (_msgCommEventAy[i].count == _msgCommEventAy[i].dbOnlyDoEventOnNum)
                                     {
                                         int dbMsgGroupNum = 0;
