@@ -256,7 +256,8 @@ namespace DRAVAVEX.Managers
 
                     // The connect mode decides which state performs the server-online work. In the
                     // new mode it runs in the Connecting case, once the connect has succeeded.
-                    // Otherwise it runs in the Connected case. The two blocks are identical, so any change must be made in both.
+                    // Otherwise it runs in the Connected case. The two blocks are identical, so
+                    // any change must be made in both.
                     bool doIncomingEventsLoop = MXSHARE.FOR_ACM.isNew_PLUGINCONNECTMODE( MXSHARE.FOR_ACM._CUSTOM_CONNECTMODE );
                     switch ( newState )
                     {
