@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Pipes;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -181,6 +182,10 @@ namespace Tests.MXPBridge
             var hostThread = (Thread)typeof(WCFServer.mxWcfSrvrHost).GetField("_listening_thread", Any).GetValue(null);
             WCFServer.mxWcfSrvrHost._wcfServiceState = WCFServer.mxWcfSrvrHost._wcfServiceIsOff;
             hostThread?.Join(10000);
+            // Mono's named-pipe channel leaves its wait for a client pending after the host closes, and
+            // the test AppDomain unloading over that wait can crash the test host: a client ends it.
+            try { using (var pipe = new NamedPipeClientStream(".", "PipeMxServer")) pipe.Connect(1000); }
+            catch (Exception e) when (e is TimeoutException || e is IOException) { }
             AsInANewProcess();
             Assert.True(closed, "the window did not close (an error box?)");
             if (failure != null) throw new Exception("job failed", failure);
