@@ -292,6 +292,8 @@ namespace PANRServTests
             });
             Assert.Equal(new[] { "Main", "Garage" }, doors);
             panrServ.Output(@"<CREDENTIAL REJECTED><Garage>\|");
+            // One test message at a time: the next button waits until the loop has taken the last one.
+            PanrServAgainstStandIn.Until(() => TcpClientThreadClass._messageForOutputPort == null, () => "the alarm's test message stays queued");
             OnWindow(() => { TabsTests.Click(form, "buttonSendLockDn_Click"); return 0; });
             panrServ.Output(@"<LOCKDOWN><Garage><\d+>\|");
         }
