@@ -115,7 +115,7 @@ namespace Tests.DRAVAVEX
                 // Connected to a port where no bridge listens, the server stays offline.
                 var nobody = new TcpListener(IPAddress.Loopback, 0);
                 nobody.Start();
-                string nobodyPort = ((IPEndPoint)nobody.LocalEndpoint).Port.ToString();
+                string nobodyPort = MXPBridge.BridgeWindow.PortOf(nobody).ToString();
                 nobody.Stop();
                 system.SetProperties(new[] { new ACProperty("Address", "127.0.0.1"), new ACProperty("Port", nobodyPort) });
                 system.ConnectionManager.Connect();
